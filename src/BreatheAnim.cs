@@ -1,0 +1,20 @@
+using UnityEngine;
+
+[RequireComponent(typeof(SpriteRenderer))]
+public class BreatheAnim : MonoBehaviour {
+    private SpriteRenderer sr;
+    public float speed;
+    public float minSize;
+    public float maxSize;
+    public Gradient colorCurve;
+
+    void Start() {
+        sr=GetComponent<SpriteRenderer>();
+    }
+	void Update () {
+        var v = Mathf.Sin(Time.time * speed);
+        var scale=Mathf.Lerp(minSize,maxSize,v*0.5f+0.5f);
+        sr.color = colorCurve.Evaluate(v>0?0:-v);
+		transform.localScale=new Vector3(scale,scale,1.0f);
+	}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class UmengManager : MonoBehaviour {
+    private void Awake()
+    {
+        // Kept across scene loads so pause, resume and quit still reach the analytics session.
+        DontDestroyOnLoad(transform.gameObject);
+    }
+
+    void OnApplicationPause(bool isPause)
+    {
+        if (isPause)
+        {
+            Umeng.Analytics.onPause();
+        }
+        else
+        {
+            Umeng.Analytics.onResume();
+        }
+    }
+
+    void OnApplicationQuit()
+    {
+        Umeng.Analytics.onKillProcess();
+    }
+}

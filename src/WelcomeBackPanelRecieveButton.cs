@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component, so attaching it adds no behaviour.
+/// </summary>
+public class WelcomeBackPanelRecieveButton : MonoBehaviour
+{
+}
