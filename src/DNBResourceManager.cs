@@ -117,6 +117,7 @@ public class DNBResourceManager : MonoBehaviour
             Directory.CreateDirectory(clipPath);
             Debug.Log("创建路径");
         }
+        StartCoroutine(TaskGetStorageReference());
     }
 
     /// <summary>

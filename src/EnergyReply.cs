@@ -52,7 +52,7 @@ public class EnergyReply : MonoBehaviour
             UpdateRemainTime(interval);
         }
 
-        Facade.Instance.EnergyUP();
+        Facade.Instance.EnergyUP(0);
     }
 
     /// <summary>

@@ -16,6 +16,7 @@ public class Facade : MonoBehaviour
     {
         Menu,
         Play,
+        PausingForRevive,
     }
 
     public UnityEvent onSetupFinish;
@@ -1463,7 +1464,7 @@ public class Facade : MonoBehaviour
                 break;
             case ScoreHintType.NOT_BAD:
                 {
-                    GoodHint hint = poolManager.goodHintPool.Allocate();
+                    ScaleAndColorAnim hint = poolManager.goodHintPool.Allocate();
                     hint.PlayAnim(position, rotation);
                 }
                 break;
@@ -2118,7 +2119,7 @@ public class Facade : MonoBehaviour
         }
     }
 
-    public void PlaySound(string name, bool checkSoundEffect)
+    public void PlaySound(string name, bool checkSoundEffect = true)
     {
         if ((!checkSoundEffect) || SoundEffect)
         {

@@ -100,7 +100,7 @@ public class SettingManager : MonoBehaviour
                         {
                             BGMControl.transform.GetChild(2).GetComponent<Image>().sprite = Facade.Instance.GetSprite("icon_set_se");
                             BGMControl.transform.GetChild(1).GetComponent<Image>().sprite = Facade.Instance.GetSprite("icon_ON");
-                            Facade.Instance.PlayMenuSceneBGM(null, 0);
+                            Facade.Instance.PlayMenuSceneBGM(null, 0, -1, true);
                         }
                         else
                         {

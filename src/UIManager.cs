@@ -150,7 +150,7 @@ public class UIManager : MonoBehaviour
         BuyPlayerItem.CloseBuyItemPanel();
 
         // While paused for revive, the item panel comes back with the revive item hidden.
-        if (Facade.Instance.gameState == GameState.PausingForRevive)
+        if (Facade.Instance.gameState == Facade.GameState.PausingForRevive)
         {
             ShowPlayerItemPanelAndHideReviveItem();
         }

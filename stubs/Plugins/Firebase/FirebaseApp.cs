@@ -1,0 +1,18 @@
+// Stand-in for the Firebase app SDK: the dependency check always answers Available.
+using System.Threading.Tasks;
+
+namespace Firebase
+{
+    public enum DependencyStatus
+    {
+        Available
+    }
+
+    public static class FirebaseApp
+    {
+        public static Task<DependencyStatus> CheckAndFixDependenciesAsync()
+        {
+            return Task.FromResult(DependencyStatus.Available);
+        }
+    }
+}
