@@ -1,14 +1,45 @@
 // Stand-in for the Polymer (UPSDK) ad SDK: an ad network that always has an ad loaded and whose
 // viewer watches every ad to the end. Privacy status is accepted; the load callbacks report
-// success after init and after each show.
+// success on the frame after init and after each show, as ads load in the background.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace Polymer
 {
+    sealed class AdLoader : MonoBehaviour
+    {
+        internal static readonly List<Action> pending = new List<Action>();
+
+        void Update()
+        {
+            Action[] loads = pending.ToArray();
+            pending.Clear();
+            foreach (Action load in loads)
+            {
+                load();
+            }
+        }
+    }
+
     public static class PolyBaseApi
     {
+        static AdLoader loader;
+
+        static void Loaded(Action<string, string> callback, string placeId)
+        {
+            if (loader == null)
+            {
+                GameObject go = new GameObject("AdLoader");
+                UnityEngine.Object.DontDestroyOnLoad(go);
+                loader = go.AddComponent<AdLoader>();
+            }
+            if (callback != null)
+            {
+                AdLoader.pending.Add(() => callback(placeId, "loaded"));
+            }
+        }
+
         static Action<string, string> rewardLoaded;
         static readonly Dictionary<string, Action<string, string>> interstitialLoaded = new Dictionary<string, Action<string, string>>();
 
@@ -31,10 +62,10 @@ namespace Polymer
         {
             Debug.Log("[Polymer] init, zone " + zone);
             UPSDK.UPSDKInitFinishedCallback?.Invoke(true, "init finished");
-            rewardLoaded?.Invoke(string.Empty, "loaded");
+            Loaded(rewardLoaded, string.Empty);
             foreach (KeyValuePair<string, Action<string, string>> placement in interstitialLoaded)
             {
-                placement.Value(placement.Key, "loaded");
+                Loaded(placement.Value, placement.Key);
             }
             return "init zone " + zone;
         }
@@ -65,7 +96,7 @@ namespace Polymer
             UPSDK.UPRewardDidOpenCallback?.Invoke(cpCustomId, "opened");
             UPSDK.UPRewardDidGivenCallback?.Invoke(cpCustomId, "given");
             UPSDK.UPRewardDidCloseCallback?.Invoke(cpCustomId, "closed");
-            rewardLoaded?.Invoke(cpCustomId, "loaded");
+            Loaded(rewardLoaded, cpCustomId);
         }
 
         public static void showIntersitialAd(string cpPlaceId)
@@ -74,10 +105,8 @@ namespace Polymer
             UPSDK.UPInterstitialDidShowCallback?.Invoke(cpPlaceId, "shown");
             UPSDK.UPInterstitialDidCloseCallback?.Invoke(cpPlaceId, "closed");
             Action<string, string> loaded;
-            if (interstitialLoaded.TryGetValue(cpPlaceId, out loaded))
-            {
-                loaded(cpPlaceId, "loaded");
-            }
+            interstitialLoaded.TryGetValue(cpPlaceId, out loaded);
+            Loaded(loaded, cpPlaceId);
         }
 
         public static void showRewardDebugView()
