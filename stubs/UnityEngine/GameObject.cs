@@ -97,7 +97,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                if (GetComponent(require.type) == null)
+                if (!require.type.IsAssignableFrom(type) && GetComponent(require.type) == null)
                 {
                     AddComponent(require.type, awake);
                 }
