@@ -119,6 +119,7 @@ namespace UnityEngine.UI
 
     public class Button : Selectable, IPointerClickHandler
     {
+        [System.Serializable]
         public class ButtonClickedEvent : UnityEvent
         {
         }
@@ -142,6 +143,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler
     {
+        [System.Serializable]
         public class ToggleEvent : UnityEvent<bool>
         {
         }
@@ -255,6 +257,7 @@ namespace UnityEngine.UI
 
     public class ScrollRect : MonoBehaviour
     {
+        [System.Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2>
         {
         }
