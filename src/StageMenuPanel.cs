@@ -359,6 +359,9 @@ public class StageMenuPanel : MonoBehaviour {
 					lastStageGroup = Instantiate(pfb_stageGroup,stageButtonParentNode).transform;
 					lastStageGroup.transform.localPosition = beginPosition;
 					buttonPosition = new Vector3(0,-55);
+					lastStageGroup.Find("RequiredText").GetComponent<LocalizationText>().func +=  delegate(string x) {
+						return string.Format(x,stage.unlockCrownNum);
+					};
 					stage.transform = Instantiate(pfb_stageButton,lastStageGroup).transform;
 					stage.transform.localPosition = buttonPosition;
 					buttonPosition.y -= stageButtonVerticalGap;

@@ -19,11 +19,6 @@ public class StorePanel : MonoBehaviour
     public void InitShowSkinButton(PlayerData playerData, SkinConfig.Data[] skinConfig)
     {
         GameObject SkinButton = Resources.Load<GameObject>("pfb_SkinButton");
-        // The sub-objects are taken from the prefab asset, not the instance; changing them changes
-        // what every later Instantiate copies.
-        GameObject Diamondhub = SkinButton.transform.Find("NoHaving/Diamond").gameObject;        
-        GameObject Free = SkinButton.transform.Find("Free").gameObject;
-        GameObject Money = SkinButton.transform.Find("NoHaving/Money").gameObject;
         for (int i = 0; i < skinConfig.Length; i++)
         {
             SkinButton.transform.Find("Name").GetComponent<LocalizationText>().key = skinConfig[i].name;
@@ -31,6 +26,9 @@ public class StorePanel : MonoBehaviour
             (SkinButton.transform as RectTransform).anchoredPosition3D = new Vector3(24, 270 * ((skinConfig.Length + 1) - i), 0);
             SkinConfig.Data skin = skinConfig[i];
             skin.transform = Instantiate(SkinButton, skinParentNode).transform;
+            GameObject Diamondhub = skin.transform.Find("NoHaving/Diamond").gameObject;
+            GameObject Free = skin.transform.Find("Free").gameObject;
+            GameObject Money = skin.transform.Find("NoHaving/Money").gameObject;
             
             Image EquipiImage = skin.transform.Find("Having/Equipped").GetComponent<Image>();            
             Text EquipText = skin.transform.Find("Having/Equipped").transform.GetChild(0).GetComponent<Text>();
