@@ -42,7 +42,13 @@ public class InformationManager : MonoBehaviour
 		// The last child of View is left out of the language list.
 		for (int i = 0; i < AllChooses.childCount - 1; i++)
 		{
-			toggles.Add(AllChooses.GetChild(i).gameObject);
+			GameObject toggle = AllChooses.GetChild(i).gameObject;
+			SystemLanguage language = (SystemLanguage)System.Enum.Parse(typeof(SystemLanguage), toggle.transform.Find("Text").GetComponent<Text>().text);
+			toggles.Add(toggle);
+			toggle.transform.Find("Button").GetComponent<Button>().onClick.AddListener(delegate
+			{
+				Facade.Instance.ChangeLanguage(language, toggle);
+			});
 		}
 	}
 

@@ -144,6 +144,10 @@ public class SimpleLocalization : MonoBehaviour
             // Listeners are called before IsLoad is set, so a listener reading IsLoad still sees
             // the old value.
             m_isLoad = true;
+            if (onLanguageChangeFinish != null)
+            {
+                onLanguageChangeFinish(language);
+            }
         }
         else
         {

@@ -176,6 +176,7 @@ public class StageManager : MonoBehaviour
     {
         //进度条走到尽头
         clipTimeCount = clipLengh + 100;
+        isFinish = true;
         stageController.OnStageFinish();
         Facade.Instance.ShowGameOverPanel();
         stageController.skinGO.SetActive(false);
@@ -183,7 +184,6 @@ public class StageManager : MonoBehaviour
         // Clearing the controller makes UpdateController return early and stops input from
         // reaching it.
         stageController = null;
-        isFinish = true;
     }
     //播放马桶动画
     public void PlayEndAnim(Vector3 position)

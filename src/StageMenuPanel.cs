@@ -525,7 +525,7 @@ public class StageMenuPanel : MonoBehaviour {
 			stage.UpdateGotDiamondNumUI(playerData.GetStageTopDiamond(stage.id.ToString()));
 			stage.stageProgressText = stage.transform.Find("UnLockPanel/StageProgressText").GetComponent<Text>();
 			stage.crownParentNode = stage.transform.Find("UnLockPanel/GotCrowns").gameObject;
-			stage.crownSpriteArray = stage.crownParentNode.GetComponentsInChildren<Image>();
+			stage.crownSpriteArray = stage.crownParentNode.GetComponentsInChildren<Image>(true);
 			//根据进度显示ui
 			float progress = playerData.GetStageProgress(stage.id.ToString());
 			// A progress strictly between 0 and 100 shows the percentage text and hides the

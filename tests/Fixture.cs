@@ -18,6 +18,7 @@ static class Fixture
     /// <summary>An empty world whose persistent folder is new: a first install.</summary>
     public static void Fresh()
     {
+        Console.SetError(TextWriter.Null);
         Player.Reset();
         string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);

@@ -133,10 +133,10 @@ namespace UnityEngine
             return (T)(object)GetComponent(typeof(T));
         }
 
-        public T[] GetComponentsInChildren<T>()
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> found = new List<T>();
-            foreach (GameObject go in World.Subtree(this, true))
+            foreach (GameObject go in World.Subtree(this, !includeInactive))
             {
                 foreach (Component c in go.components)
                 {

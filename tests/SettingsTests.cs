@@ -1,0 +1,220 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Settings (sound, music, language, pop-ups, links), the missions tab and the back key.</summary>
+public class SettingsTests
+{
+    const string Settings = "pfb_SettingPanel(Clone)/Bg/";
+    const string Message = "pfb_MessagePanel(Clone)/Message";
+    const string Shop = "pfb_BuyPlayerItemPanel(Clone)/Panel/";
+    const string Stage = "pfb_StagePanelRoot(Clone)/";
+
+    static string Sprite(string path)
+    {
+        return Player.Find(path).GetComponent<Image>().sprite.name;
+    }
+
+    /// <summary>Whether a sound effect is playing: the pool's sources are active only while they play.</summary>
+    static bool SoundPlaying()
+    {
+        return UnityEngine.Object.FindObjectOfType<AudioSourcePoolAble>() != null;
+    }
+
+    static void Back()
+    {
+        Player.Key(KeyCode.Escape);
+        Player.Frame();
+    }
+
+    static void OpenSettings()
+    {
+        Fixture.Click(Fixture.Tabs + "SettingsTab");
+    }
+
+    static void ChooseLanguage(string row)
+    {
+        Fixture.Click(Settings + "Chooses/Language");
+        Player.Click(Settings + "Language/View/" + row + "/Button");
+    }
+
+    [Fact]
+    public void SoundAndMusicSwitchesAreSavedAndApplied()
+    {
+        Fixture.Boot();
+        OpenSettings();
+        Assert.Equal("icon_ON", Sprite(Settings + "Chooses/Sound/Switch"));
+
+        Fixture.Click(Settings + "Chooses/Sound");
+        Fixture.Click(Settings + "Chooses/Music");
+        Assert.Equal("icon_off", Sprite(Settings + "Chooses/Sound/Switch"));
+        Assert.Equal("icon_set_se02@2x", Sprite(Settings + "Chooses/Sound/Icon"));
+        Assert.Equal("icon_off", Sprite(Settings + "Chooses/Music/Switch"));
+        Assert.DoesNotContain("music:", Player.Screen());
+        Player.Wait(3);
+        Facade.Instance.PlaySound("ManyDiamond");
+        Player.Frame();
+        Assert.False(SoundPlaying());
+
+        Fixture.Restart();
+        Assert.DoesNotContain("music:", Player.Screen());
+        OpenSettings();
+        Assert.Equal("icon_off", Sprite(Settings + "Chooses/Sound/Switch"));
+        Assert.Equal("icon_off", Sprite(Settings + "Chooses/Music/Switch"));
+        Fixture.Click(Settings + "Chooses/Music");
+        Fixture.Click(Settings + "Chooses/Sound");
+        Assert.Equal("icon_ON", Sprite(Settings + "Chooses/Music/Switch"));
+        Assert.Equal("icon_set_se", Sprite(Settings + "Chooses/Sound/Icon"));
+        System.IO.File.WriteAllText("/tmp/probe/screen.txt", Player.Screen());
+        Assert.Contains("music: Beautiful Day", Player.Screen());
+        Facade.Instance.PlaySound("ManyDiamond");
+        Player.Frame();
+        Assert.True(SoundPlaying());
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void LanguageListLoadsChineseKeepsItAndRestoresEnglish()
+    {
+        Fixture.Boot();
+        OpenSettings();
+        ChooseLanguage("ChineseSimplified");
+        Assert.Equal("Loading...", Fixture.Text(Message));
+
+        Player.Wait(0.5f);
+        Assert.False(Fixture.Shown(Message));
+        Assert.False(Fixture.Shown(Settings + "Language"));
+        Assert.Equal("简体中文", Fixture.Text(Settings + "Chooses/Language/NowLanguage"));
+        Assert.Equal("音乐", Fixture.Text(Settings + "Chooses/Music/Text"));
+        Fixture.Click(Fixture.Tabs + "HomeTab");
+        Assert.Equal("开始", Fixture.Text(Fixture.Home + "AllChanggedUI/Play/Text"));
+
+        Fixture.Restart();
+        Assert.Equal("开始", Fixture.Text(Fixture.Home + "AllChanggedUI/Play/Text"));
+        OpenSettings();
+        Assert.Equal("简体中文", Fixture.Text(Settings + "Chooses/Language/NowLanguage"));
+        ChooseLanguage("English");
+        Player.Wait(0.5f);
+        Assert.Equal("English", Fixture.Text(Settings + "Chooses/Language/NowLanguage"));
+        Assert.False(Fixture.Shown(Message));
+        Fixture.Click(Fixture.Tabs + "HomeTab");
+        Assert.Equal("Play", Fixture.Text(Fixture.Home + "AllChanggedUI/Play/Text"));
+        Fixture.NoErrors();
+    }
+
+    /// <summary>A language with no file falls back to English, and its "Loading..." still goes away.</summary>
+    [Fact]
+    public void LanguageWithoutFileFallsBackToEnglish()
+    {
+        Fixture.Boot();
+        OpenSettings();
+        Facade.Instance.ChangeLanguage(SystemLanguage.German, null);
+        Assert.Equal("Loading...", Fixture.Text(Message));
+
+        Player.Wait(0.5f);
+        Assert.False(Fixture.Shown(Message));
+        Assert.Equal(SystemLanguage.English, SimpleLocalization.Instance.Language);
+        Assert.Equal("Music", Fixture.Text(Settings + "Chooses/Music/Text"));
+
+        Fixture.Restart();
+        Assert.Equal("Play", Fixture.Text(Fixture.Home + "AllChanggedUI/Play/Text"));
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void InfoPopupsShowTheButtonTitleAndLinksOpen()
+    {
+        Fixture.Boot();
+        OpenSettings();
+        foreach (string popup in new[] { "HowToPlay", "About", "Terms" })
+        {
+            string title = Fixture.Text(Settings + "Chooses/" + popup + "/Text");
+            Fixture.Click(Settings + "Chooses/" + popup);
+            Assert.Equal(title, Fixture.Text(Settings + popup + "Popup/Window/Head/Title"));
+            Assert.False(Fixture.Shown(Settings + "Chooses"));
+            Fixture.Click(Settings + popup + "Popup/Close/Close");
+            Assert.False(Fixture.Shown(Settings + popup + "Popup"));
+            Assert.True(Fixture.Shown(Settings + "Chooses"));
+        }
+
+        TextWriter console = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        try
+        {
+            Fixture.Click(Settings + "Chooses/FollowUs");
+            Fixture.Click(Settings + "Chooses/RateUs");
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Contains("OpenURL https://www.facebook.com/", printed.ToString());
+        Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=", printed.ToString());
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void MissionsTabShowsSavedProgress()
+    {
+        Fixture.Boot();
+        Fixture.Click(Fixture.Tabs + "MissionsTab");
+        Assert.Equal("0", Fixture.Text("pfb_StageMenuPanelRoot(Clone)/MissionsPanel/LoginReward/Count"));
+        Facade.Instance.MissionProssageUP(MissionNameConst.LoginReward, 3);
+        Assert.Equal("3", Fixture.Text("pfb_StageMenuPanelRoot(Clone)/MissionsPanel/LoginReward/Count"));
+        Fixture.Click(Fixture.Tabs + "HomeTab");
+        Assert.False(Fixture.Shown("pfb_StageMenuPanelRoot(Clone)/MissionsPanel"));
+
+        Fixture.Restart();
+        Fixture.Click(Fixture.Tabs + "MissionsTab");
+        Assert.Equal("3", Fixture.Text("pfb_StageMenuPanelRoot(Clone)/MissionsPanel/LoginReward/Count"));
+        Fixture.NoErrors();
+    }
+
+    /// <summary>Presses more than 0.5 s apart only toast; the shop, a pop-up and game over close.</summary>
+    [Fact]
+    public void BackKeyToastsClosesPanelsAndQuitsOnDoublePress()
+    {
+        Fixture.Boot();
+        Back();
+        Assert.Equal("Double click to quit", Fixture.Text(Message));
+
+        Player.Wait(1);
+        Fixture.Click(Fixture.Items + "Diamond");
+        Assert.True(Fixture.Shown(Shop + "CloseButton"));
+        Back();
+        Assert.False(Fixture.Shown(Shop + "CloseButton"));
+
+        Player.Wait(1);
+        OpenSettings();
+        Fixture.Click(Settings + "Chooses/About");
+        Back();
+        Assert.False(Fixture.Shown(Settings + "AboutPopup"));
+        Assert.True(Fixture.Shown(Settings + "Chooses"));
+
+        Player.Wait(1);
+        Fixture.Click(Fixture.Tabs + "HomeTab");
+        StageFixture.BreakLine(0);
+        Fixture.Click(Fixture.Home + "pfb_StageButton(Clone)[0]/UnLockPanel/PlayButton");
+        Player.Wait(3);
+        Fixture.Click(Stage + "StartByWaitPlayerInputPanel");
+        Player.Wait(7);
+        Fixture.Click(Stage + "RevivePanel/SkipButton");
+        Player.Wait(3);
+        Assert.True(Fixture.Shown(Stage + "GameOverPanel/Body/QuitButton"));
+        Back();
+        Player.Wait(1);
+        Assert.False(Fixture.Shown(Stage + "GameOverPanel"));
+        Assert.True(Fixture.Shown(Fixture.Tabs + "HomeTab"));
+        Assert.False(Player.HasQuit);
+
+        Back();
+        Player.Wait(0.3f);
+        Back();
+        Assert.True(Player.HasQuit);
+        Fixture.NoErrors();
+    }
+}
