@@ -1175,6 +1175,7 @@ public class Facade : MonoBehaviour
         int diamondtop = playerData.GetStageTopDiamond(stageManager.stageID.ToString());
         //迁移逻辑：将阶段计算以及写入数据放入
         stageManager.rewardDiamondIndex = new List<int>();
+        stageManager.finalRewardDiamond = 0;
         if (diamondtop < diamond)
         {
             for (int i = 0; i != StageManager.targetDiamond.Length; i++)

@@ -49,7 +49,6 @@ public class NotificationTest : MonoBehaviour
 
         if (pause)
         {
-            int delay = Facade.Instance.GetPushNotificationDelay;
             System.DateTime installTime = Facade.Instance.InstallTime;
 
             // Comparing only day-of-year resets the daily count at a new day, but the same date in
@@ -59,6 +58,7 @@ public class NotificationTest : MonoBehaviour
                 Debug.Log("从新计数");
                 playerData.PushCount4Day = 0;
             }
+            int delay = Facade.Instance.GetPushNotificationDelay;
 
             playerData.PushTime = now.Ticks.ToString();
             // On install day, or when PushCount4Day is above 1, the reminder is put off by a full

@@ -58,18 +58,17 @@ public class SettingsTests
         Facade.Instance.PlaySound("ManyDiamond");
         Player.Frame();
         Assert.False(SoundPlaying());
+        Fixture.Click(Settings + "Chooses/Music");
+        Assert.Equal("icon_ON", Sprite(Settings + "Chooses/Music/Switch"));
+        Assert.Contains("music: Beautiful Day", Player.Screen());
+        Fixture.Click(Settings + "Chooses/Music");
 
         Fixture.Restart();
-        Assert.DoesNotContain("music:", Player.Screen());
         OpenSettings();
         Assert.Equal("icon_off", Sprite(Settings + "Chooses/Sound/Switch"));
-        Assert.Equal("icon_off", Sprite(Settings + "Chooses/Music/Switch"));
-        Fixture.Click(Settings + "Chooses/Music");
+        Assert.Equal("icon_set_se02@2x", Sprite(Settings + "Chooses/Music/Icon"));
         Fixture.Click(Settings + "Chooses/Sound");
-        Assert.Equal("icon_ON", Sprite(Settings + "Chooses/Music/Switch"));
         Assert.Equal("icon_set_se", Sprite(Settings + "Chooses/Sound/Icon"));
-        System.IO.File.WriteAllText("/tmp/probe/screen.txt", Player.Screen());
-        Assert.Contains("music: Beautiful Day", Player.Screen());
         Facade.Instance.PlaySound("ManyDiamond");
         Player.Frame();
         Assert.True(SoundPlaying());

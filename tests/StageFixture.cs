@@ -8,7 +8,7 @@ using UnityEngine.StandIn;
 /// (private serialized ones by reflection), then activated.
 /// BreakLine: the player climbs 5 units a second from (1.38, 0), on the centre line x = 0 stand beat
 /// points 2 high centred at y = 3, 7, 11, 15, 19, 23 (the last ends the stage); crowns at (-1.38, 6)
-/// and (1.38, 10), 5 diamonds on the way; revive points at y 0.5 and 9.6.
+/// and (1.38, 10), 5 diamonds on the way; revive points at y 0.5 and 10.4.
 /// </summary>
 static class StageFixture
 {
@@ -46,8 +46,8 @@ static class StageFixture
         {
             line.diamonds[i] = Child(root, "Diamond", Gems[i].x, Gems[i].y).AddComponent<Diamond>();
         }
-        line.revivePosition = new[] { new Vector2(Side, 0.5f), new Vector2(Side, 9.6f) };
-        line.reviveTimePoints = new[] { 0.1f, 1.92f };
+        line.revivePosition = new[] { new Vector2(Side, 0.5f), new Vector2(Side, 10.4f) };
+        line.reviveTimePoints = new[] { 0.1f, 2.08f };
         line.reviveDir = new[] { 1, 1 };
         line.reviveMoveType = new[] { BreakLineStageController.MoveType.Up, BreakLineStageController.MoveType.Up };
         line.revivePathTimeCount = new float[2];
@@ -56,7 +56,8 @@ static class StageFixture
 
     /// <summary>
     /// Jump: the cube (0.32 wide) runs up the ground x = 0 from (-0.16, 0) at 3.664 a second; a jump
-    /// from y 3.1 to 3.5 scores and clears the spike (death layer 10) across x -0.3..0 at y = 4.
+    /// from y 3.1 to 3.5 scores and clears the spike (death layer 10) across x -0.3..0 at y = 4; the
+    /// same spike stands at y = 8.
     /// </summary>
     public static void Jump(int id)
     {
@@ -71,6 +72,7 @@ static class StageFixture
             jump.raycastLayerMask = 1 | 1 << jump.deathLayer;
             Edge(root, "Ground", 0, new Vector2(0, -1), new Vector2(0, 12));
             Edge(root, "Spike", jump.deathLayer, new Vector2(-0.3f, 4), new Vector2(0, 4));
+            Edge(root, "Spike", jump.deathLayer, new Vector2(-0.3f, 8), new Vector2(0, 8));
             jump.points = new System.Collections.Generic.List<JumpBeatPoint> { new JumpBeatPoint { l = 3.1f, r = 3.5f, go = Child(root, "Point", -0.16f, 3.3f) } };
             Manager(root, jump);
         });

@@ -1,55 +1,367 @@
 using System;
+using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using Xunit.Abstractions;
 
+/// <summary>
+/// Stage play from the menu's Play, on the stages StageFixture builds: taps, scores, death, revive,
+/// pause and game over.
+/// </summary>
 public class StageTests
 {
-    readonly ITestOutputHelper output;
-    public StageTests(ITestOutputHelper output) { this.output = output; }
     const string Root = "pfb_StagePanelRoot(Clone)/";
     const string Listener = Root + "StageControllerInputListener";
+    const string Panel = Root + "UpdateCanvas/StageStatePanel/";
+    const string Revive = Root + "RevivePanel/";
+    const string Over = Root + "GameOverPanel/";
+    const string Play0 = Fixture.Home + "pfb_StageButton(Clone)[0]/UnLockPanel/PlayButton";
 
-    void Play(Action register)
+    /// <summary>Opens the game (on saved values, given as key, value pairs) and plays stage 0 from the menu.</summary>
+    static void Play(Action stage, params object[] saved)
     {
-        Fixture.Boot();
-        register();
-        Fixture.Click(Fixture.Home + "pfb_StageButton(Clone)[0]/UnLockPanel/PlayButton");
+        Fixture.Fresh();
+        for (int i = 0; i < saved.Length; i += 2)
+        {
+            PlayerPrefs.SetInt((string)saved[i], (int)saved[i + 1]);
+        }
+        Fixture.Start();
+        stage();
+        Fixture.Click(Play0);
         Player.Wait(3);
+        Assert.Equal(0f, At.y);
         Fixture.Click(Root + "StartByWaitPlayerInputPanel");
     }
-    static float Y { get { return Facade.Instance.stageController.position.y; } }
-    static void TapAt(float y) { while (Y < y) Player.Frame(); Player.Down(Listener); Player.Up(Listener); }
-    static void Hit(int i, float d = 0) { TapAt(StageFixture.Points[i] + d - 0.23f); Player.Wait(0.1f); }
-    void Log(string s) { var sc = Facade.Instance.stageController; var sm = StageManager.Instance; output.WriteLine(s + " t=" + Time.time + " pos " + (sc == null ? "-" : sc.position.ToString()) + " score " + sm.score + " combo " + sm.combo + " crown " + sm.crown + " dia " + sm.diamond + " enabled " + sm.enabled); }
-    void Screen(string s) { output.WriteLine("== " + s); output.WriteLine(Player.Screen()); }
+
+    static Vector2 At
+    {
+        get { return Facade.Instance.stageController.position; }
+    }
+
+    /// <summary>Taps once the player has climbed to y.</summary>
+    static void TapAt(float y)
+    {
+        while (At.y < y)
+        {
+            Player.Frame();
+        }
+        Player.Down(Listener);
+        Player.Frame();
+        Player.Up(Listener);
+    }
+
+    /// <summary>Taps so that the sprint breaks beat point i at d from its centre (its half height is 1).</summary>
+    static void Hit(int i, float d = 0)
+    {
+        TapAt(StageFixture.Points[i] + d - 0.23f);
+        Player.Wait(0.1f);
+    }
+
+    static string Score
+    {
+        get { return Fixture.Text(Panel + "Score"); }
+    }
+
+    static string Item(string name)
+    {
+        return Fixture.Text(Fixture.Items + name + "/Count");
+    }
+
+    static void Finish()
+    {
+        for (int i = 0; i != StageFixture.Points.Length; i++)
+        {
+            Hit(i);
+        }
+        Player.Wait(14);
+    }
 
     [Fact]
-    public void ProbeRevive()
+    public void BreakLineTapsScoreOnTheBeatPointsAndPickUpCrownsAndDiamonds()
     {
         Play(() => StageFixture.BreakLine(0));
-        Hit(0); Hit(1); Hit(2); Log("after P2");
-        TapAt(12.6f); Player.Frame(); Log("died");
-        Screen("died");
-        Player.Wait(1.2f);
-        Screen("after boom");
-        Fixture.Click(Root + "RevivePanel/ContinueButton");
-        Log("clicked");
-        Player.Wait(1.5f);
-        Screen("after continue");
-        Log("revived");
-        Fixture.Click(Root + "ContinueWherePlayerInputPanel");
-        Player.Wait(1);
-        Log("moving");
-        Hit(2); Log("P2 again"); Hit(3); Log("P3");
-        TapAt(16.6f); Player.Wait(1.2f);
-        Screen("died 2");
-        Player.Wait(4);
-        Screen("after 4s");
-        Fixture.Click(Root + "RevivePanel/SkipButton");
+        Assert.Equal("0", Score);
+        Assert.Equal("0%", Fixture.Text(Panel + "Progress"));
+        Color start = Camera.main.backgroundColor;
+        string[] scores = { "10", "22", "36", "52", "70" };
+        for (int i = 0; i != 5; i++)
+        {
+            if (i == 2)
+            {
+                while (At.y < StageFixture.Points[2] - 0.3f)
+                {
+                    Player.Frame();
+                }
+                Player.Key(KeyCode.J);
+                Player.Wait(0.2f);
+            }
+            else
+            {
+                Hit(i);
+            }
+            Assert.Equal(scores[i], Score);
+        }
+        Assert.Contains("\"PERFECT x5\"", Player.Screen());
+        Player.Wait(0.6f);
+        Assert.NotEqual(start, Camera.main.backgroundColor);
+        Assert.NotEqual("0%", Fixture.Text(Panel + "Progress"));
+        Assert.False(Fixture.Shown("Stage/Crown"));
+
+        Hit(5, 0.3f);
+        Assert.Equal("78", Score);
+        Assert.Contains("\"GOOD\"", Player.Screen());
+        Assert.Equal(0, StageManager.Instance.combo);
+        Player.Wait(0.5f);
+        Assert.False(Fixture.Shown("Stage/Diamond"));
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void HitBandsScoreByDistanceFromTheCentreAndTheComboBonusStopsAt40()
+    {
+        Play(() => StageFixture.BreakLine(0));
+        float[] offsets = { -0.9f, 0.7f, -0.5f, 0.3f };
+        string[] scores = { "2", "6", "12", "20" };
+        for (int i = 0; i != 4; i++)
+        {
+            Hit(i, offsets[i]);
+            Assert.Equal(scores[i], Score);
+            Assert.Equal(0, StageManager.Instance.combo);
+        }
+        StageManager.Instance.combo = 19;
+        Hit(4);
+        Assert.Equal("68", Score);
+        StageManager.Instance.combo = 24;
+        Hit(5, -0.15f);
+        Assert.Equal("118", Score);
+        Assert.Equal(25, StageManager.Instance.combo);
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void JumpAndSnakeStagesScoreAndEndInDeath()
+    {
+        Play(() => StageFixture.Jump(0));
+        TapAt(3.2f);
+        Assert.Equal("6", Score);
+        Assert.Contains("\"PERFECT\"", Player.Screen());
+        Player.Wait(0.8f);
+        Assert.True(At.y > 5);
+        Player.Wait(2);
+        Assert.True(Fixture.Shown(Over + "Body"));
         Player.Wait(3);
-        Screen("skip");
-        foreach (var e in Player.Errors) output.WriteLine(e.ToString());
+        Assert.Equal("6", Fixture.Text(Over + "Body/Score"));
+        Fixture.NoErrors();
+
+        Play(() => StageFixture.Snake(0));
+        TapAt(0.97f);
+        Assert.Equal("10", Score);
+        Assert.True(At.x < -0.9f);
+        Player.Wait(0.2f);
+        Assert.True(At.x > -0.5f);
+        Player.Wait(2);
+        Assert.True(Fixture.Shown(Over + "Body"));
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void DeathOffersTheReviveCoinAndRevivingReturnsToTheLastRevivePoint()
+    {
+        Play(() => StageFixture.BreakLine(0));
+        Hit(0);
+        Hit(1);
+        Hit(2);
+        TapAt(12.6f);
+        Player.Wait(0.1f);
+        Assert.True(Fixture.Shown("PoolManager/pfb_LineStageBoomEffect(Clone)"));
+        Assert.False(Fixture.Shown(Revive + "Progress"));
+        Player.Wait(1.2f);
+        Assert.Equal("2%", Fixture.Text(Revive + "Progress"));
+        Assert.Equal("Continue from the last checkpoint?", Fixture.Text(Revive + "Hint"));
+        Assert.False(Fixture.Shown(Revive + "ContinueByRewardButton"));
+        Assert.Equal("2", Item("Resurrection"));
+        Assert.Equal("14/15", Item("Energy"));
+
+        Fixture.Click(Revive + "ContinueButton");
+        Player.Wait(1);
+        Assert.False(Fixture.Shown(Revive + "Progress"));
+        Assert.Equal(new Vector2(StageFixture.Side, 10.4f), At);
+        Assert.Equal("22", Score);
+        Fixture.Click(Root + "ContinueWherePlayerInputPanel");
+        Player.Wait(3);
+        Assert.Equal("1", Item("Resurrection"));
+        Assert.Equal("13/15", Item("Energy"));
+        Player.Wait(3.5f);
+        Assert.True(Fixture.Shown(Revive + "SkipButton"));
+        Player.Wait(7);
+        Assert.False(Fixture.Shown(Revive + "Progress"));
+        Assert.True(Fixture.Shown(Over + "Body"));
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void RevivingIsByRewardAdWithoutCoinsThenBy20DiamondsThenNotAtAll()
+    {
+        Play(() => StageFixture.BreakLine(0), "Resurrection", 0);
+        Hit(0);
+        TapAt(4.6f);
+        Player.Wait(1.2f);
+        Assert.False(Fixture.Shown(Revive + "ContinueButton"));
+        Fixture.Click(Revive + "ContinueByRewardButton");
+        Player.Wait(1);
+        Assert.True(Fixture.Shown(Root + "ContinueWherePlayerInputPanel"));
+        Assert.Equal(3, PlayerPrefs.GetInt("Resurrection", -1));
+        Assert.Equal(13, PlayerPrefs.GetInt("Energy", -1));
+
+        Play(() => StageFixture.BreakLine(0), "Resurrection", 0, "RewardCount4Day", 15, "Diamond", 30);
+        Hit(0);
+        TapAt(4.6f);
+        Player.Wait(1.2f);
+        Assert.False(Fixture.Shown(Revive + "ContinueByRewardButton"));
+        Fixture.Click(Revive + "ContinueByDiamondButton");
+        Player.Wait(1);
+        Assert.Equal(10, PlayerPrefs.GetInt("Diamond", -1));
+        Assert.Equal(13, PlayerPrefs.GetInt("Energy", -1));
+        Fixture.Click(Root + "ContinueWherePlayerInputPanel");
+        TapAt(0.6f);
+        Player.Wait(1.2f);
+        Assert.False(Fixture.Shown(Revive + "Progress"));
+        Assert.True(Fixture.Shown(Over + "Body"));
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void AMissShowsMissAndEndsTheRunAtTheRevivePointBeforeIt()
+    {
+        Play(() => StageFixture.BreakLine(0));
+        TapAt(0.02f);
+        Player.Wait(1.2f);
+        Assert.False(Fixture.Shown(Revive + "Progress"));
+        Assert.True(Fixture.Shown(Over + "Body"));
+
+        Fixture.Click(Over + "Body/RestartButton");
+        Player.Wait(1);
+        Fixture.Click(Root + "StartByWaitPlayerInputPanel");
+        Player.Wait(1.5f);
+        Assert.Contains("\"Miss\"", Player.Screen());
+        Assert.NotNull(Facade.Instance.stageController);
+        Player.Wait(2.4f);
+        Fixture.Click(Revive + "ContinueButton");
+        Player.Wait(1);
+        Assert.Equal(new Vector2(StageFixture.Side, 0.5f), At);
+        Fixture.Click(Root + "ContinueWherePlayerInputPanel");
+        Player.Wait(6.7f);
+        Fixture.Click(Revive + "SkipButton");
+        Assert.False(Fixture.Shown(Revive + "Progress"));
+        Assert.True(Fixture.Shown(Over + "Body"));
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void PauseShowsProgressAndResumesRestartsOrGoesHome()
+    {
+        Play(() => StageFixture.BreakLine(0));
+        Hit(0);
+        Fixture.Click(Listener + "/Root/PauseButton");
+        Assert.Equal(Fixture.Text(Panel + "Progress"), Fixture.Text(Root + "PausePanel/Progress"));
+        Vector2 paused = At;
+        Player.Wait(1);
+        Assert.Equal(paused, At);
+        Fixture.Click(Root + "PausePanel/ResumeButton");
+        Assert.False(Fixture.Shown(Root + "PausePanel"));
+        Fixture.Click(Root + "ContinueWherePlayerInputPanel");
+        Hit(1);
+        Assert.Equal("22", Score);
+
+        Player.Pause(true);
+        Player.Pause(false);
+        Assert.True(Fixture.Shown(Root + "PausePanel"));
+        Fixture.Click(Root + "PausePanel/RestartButton");
+        Player.Wait(1.5f);
+        Assert.Equal("0", Score);
+        Assert.Equal(new Vector2(StageFixture.Side, 0), At);
+        Fixture.Click(Root + "StartByWaitPlayerInputPanel");
+        Hit(0);
+        Fixture.Click(Listener + "/Root/PauseButton");
+        Fixture.Click(Root + "PausePanel/HomeButton");
+        Player.Wait(2);
+        Assert.True(Fixture.Shown(Play0));
+        Assert.Equal("14/15", Item("Energy"));
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void FinishingShowsTheGameOverWithItsRewards()
+    {
+        Play(() => { StageFixture.BreakLine(0); StageFixture.BreakLine(1); });
+        for (int i = 0; i != StageFixture.Points.Length; i++)
+        {
+            Hit(i);
+        }
+        while (!Fixture.Shown(Over + "Body"))
+        {
+            Player.Frame();
+        }
+        Assert.Equal("0", Fixture.Text(Over + "Body/Score"));
+        Player.Wait(8);
+        Assert.Equal("90", Fixture.Text(Over + "Body/Score"));
+        Assert.True(Fixture.Shown(Over + "Body/NewBest"));
+        Assert.Equal("100%", Fixture.Text(Over + "Body/ProgressCenter"));
+        Assert.Equal("5/20", Fixture.Text(Over + "Body/GotDiamond"));
+        Assert.True(Fixture.Shown(Over + "Body/Crowns/Crown1"));
+        Assert.False(Fixture.Shown(Over + "Body/Crowns/Crown2"));
+        Assert.Equal("15", Item("Diamond"));
+        Assert.Equal("15", Item("Energy"));
+        Fixture.Click(Over + "Body/DoubleRewardButton");
+        Player.Wait(5);
+        Assert.Equal("30", Item("Diamond"));
+        Fixture.Click(Over + "FreeDiamondButton");
+        Player.Wait(5);
+        Assert.Equal("50", Item("Diamond"));
+
+        Fixture.Click(Over + "Body/RestartButton");
+        Player.Wait(1);
+        Assert.Equal(14, PlayerPrefs.GetInt("Energy", -1));
+        Fixture.Click(Root + "StartByWaitPlayerInputPanel");
+        Finish();
+        Assert.False(Fixture.Shown(Over + "Body/DoubleRewardButton"));
+        Assert.Equal("50", Item("Diamond"));
+
+        Fixture.Click(Over + "Body/QuitButton");
+        Player.Wait(3);
+        Assert.Equal("2", Item("Crown"));
+        Assert.Equal("Happy Corporate", Fixture.Text("pfb_UnlockStagePanel(Clone)/Slot0/Name"));
+        Fixture.Click("pfb_UnlockStagePanel(Clone)/Close");
+        Fixture.Click(Play0);
+        Player.Wait(3);
+        Fixture.Click(Root + "StartByWaitPlayerInputPanel");
+        Finish();
+        Fixture.Click(Over + "Body/NextStageButton");
+        Player.Wait(3);
+        Assert.Equal(1, StageManager.Instance.stageID);
+        Assert.True(Fixture.Shown(Root + "StartByWaitPlayerInputPanel"));
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void AnInterstitialFollowsEveryFewGameOversUnlessPopUpAdsAreRemoved()
+    {
+        foreach (int removed in new[] { 0, 1 })
+        {
+            Play(() => StageFixture.BreakLine(0), "OpenGameCount", 3, "RemovePopAds", removed);
+            StringWriter log = new StringWriter();
+            Console.SetError(log);
+            for (int i = 1; i <= 5; i++)
+            {
+                TapAt(0.02f);
+                Player.Wait(1.2f);
+                Assert.Equal(i == 5 && removed == 0 ? 1 : 0, Regex.Matches(log.ToString(), "interstitial Interstitial").Count);
+                Fixture.Click(Over + "Body/RestartButton");
+                Player.Wait(1);
+                Fixture.Click(Root + "StartByWaitPlayerInputPanel");
+            }
+            Fixture.NoErrors();
+        }
     }
 }

@@ -100,10 +100,19 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Selectable : MonoBehaviour
+    // As in Unity, a control takes the press and release itself, so they do not reach a handler above it.
+    public class Selectable : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         [SerializeField]
         bool m_Interactable = true;
+
+        void IPointerDownHandler.OnPointerDown(PointerEventData eventData)
+        {
+        }
+
+        void IPointerUpHandler.OnPointerUp(PointerEventData eventData)
+        {
+        }
 
         public bool interactable
         {

@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
@@ -254,6 +255,9 @@ namespace UnityEngine.StandIn
 
         internal static void Frame()
         {
+            // A frame lasts real time on a phone, so work queued on the thread pool (a task's
+            // continuation) has run by the next frame.
+            SpinWait.SpinUntil(() => ThreadPool.PendingWorkItemCount == 0, 16);
             Time.frameCount++;
             Time.now += Time.step;
             keysUp.Clear();

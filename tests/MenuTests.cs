@@ -1,0 +1,302 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The menu's jobs on the shipped stages: the list, buy, preview, try, play, crown unlock.</summary>
+public class MenuTests
+{
+    const string Buy = Fixture.Home + "pfb_StageButton(Clone)[1]/";
+    const string Group = Fixture.Home + "pfb_StageGroup(Clone)[0]/pfb_StageButton(Clone)";
+    const string Shop = "pfb_BuyPlayerItemPanel(Clone)/Panel/";
+    const string Stage = "pfb_StagePanelRoot(Clone)/";
+    const string Unlock = "pfb_UnlockStagePanel(Clone)/";
+
+    /// <summary>Opens the game on a saved game holding these values.</summary>
+    static void Saved(params (string key, int value)[] ints)
+    {
+        Fixture.Fresh();
+        foreach (var item in ints)
+        {
+            PlayerPrefs.SetInt(item.key, item.value);
+        }
+        PlayerPrefs.SetString("ReplyEnergyTime", DateTime.Now.Ticks.ToString());
+        Fixture.Start();
+    }
+
+    static AudioSource Music
+    {
+        get { return Facade.Instance.GetComponent<AudioSource>(); }
+    }
+
+    static string Energy
+    {
+        get { return Fixture.Text(Fixture.Items + "Energy/Count"); }
+    }
+
+    static bool IsOn(string path)
+    {
+        return Player.Find(path).GetComponent<Toggle>().isOn;
+    }
+
+    static string Sprite(string path)
+    {
+        return Player.Find(path).GetComponent<Image>().sprite.name;
+    }
+
+    static void Opened(string scene)
+    {
+        Assert.Equal(scene, SceneManager.GetActiveScene().name);
+        Assert.True(Fixture.Shown(Stage + "StartByWaitPlayerInputPanel"));
+    }
+
+    static bool SoundPlaying()
+    {
+        Transform pool = Player.Find("PoolManager").transform;
+        for (int i = 0; i < pool.childCount; i++)
+        {
+            AudioSource source = pool.GetChild(i).GetComponent<AudioSource>();
+            if (source != null && source.gameObject.activeSelf && source.isPlaying)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    [Fact]
+    public void StageListShowsEveryRowsStateBadgeLockPriceAndProgress()
+    {
+        Saved(("StageProgress0", 50), ("StageTopDiamond0", 3));
+
+        string free = Fixture.Home + "pfb_StageButton(Clone)[0]/";
+        Assert.Equal("Beautiful Day", Fixture.Text(free + "Label"));
+        Assert.Equal("Anonymous", Fixture.Text(free + "Author"));
+        Assert.False(Fixture.Shown(free + "bg/Label"));
+        Assert.Equal("50%", Fixture.Text(free + "UnLockPanel/StageProgressText"));
+        Assert.False(Fixture.Shown(free + "UnLockPanel/GotCrowns"));
+        Assert.Equal("3/20", Fixture.Text(free + "UnLockPanel/DiamondIcon/GotDiamondText"));
+
+        Assert.Equal("Happy Corporate", Fixture.Text(Group + "[0]/Label"));
+        Assert.Equal("1", Fixture.Text(Group + "[0]/bg/Label/MusicID"));
+        Assert.False(Fixture.Shown(Group + "[2]/bg/Label"));
+        Assert.Equal(0.4f, Player.Find(Group + "[0]/Label").GetComponent<Text>().color.a);
+        Assert.Equal(0.4f, Player.Find(Group + "[0]/Author").GetComponent<Text>().color.a);
+        Assert.Equal("Unlock With 2", Fixture.Text(Group + "[2]/LockedPanel/UnlockByCrown/UnlockNeedCrownNum"));
+        Assert.False(Fixture.Shown(Group + "[0]/UnLockPanel"));
+        Assert.Equal("Required 2", Fixture.Text(Fixture.Home + "pfb_StageGroup(Clone)[0]/RequiredText"));
+        string second = Fixture.Home + "pfb_StageGroup(Clone)[1]/";
+        Assert.Equal("Required 6", Fixture.Text(second + "RequiredText"));
+        Assert.Equal("Unlock With 6", Fixture.Text(second + "pfb_StageButton(Clone)/LockedPanel/UnlockByCrown/UnlockNeedCrownNum"));
+
+        Assert.Equal("Deep House", Fixture.Text(Buy + "Label"));
+        Assert.False(Fixture.Shown(Buy + "bg/Label"));
+        Assert.Equal("60", Fixture.Text(Buy + "LockedPanel/UnlockByBuy/BuyButton/BuyButton/DiamondIcon (1)/UnlcokPrices"));
+        Assert.Equal("Try", Fixture.Text(Buy + "LockedPanel/UnlockByBuy/TryButton/Text"));
+        Assert.False(Fixture.Shown(Buy + "LockedPanel/UnlockByCrown"));
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void BuyTakesThePriceAndUnlocksOrOpensTheDiamondShop()
+    {
+        Fixture.Boot();
+        Fixture.Click(Buy + "LockedPanel/UnlockByBuy/BuyButton");
+        Assert.True(IsOn(Shop + "DiamondTab"));
+        Assert.Equal("0", Fixture.Text(Fixture.Items + "Diamond/Count"));
+        Fixture.Click(Shop + "CloseButton");
+        Assert.True(Fixture.Shown(Buy + "LockedPanel"));
+
+        for (int i = 0; i < 3; i++)
+        {
+            Fixture.Click(Fixture.Home + "pfb_RewardFreeDiamonds(Clone)");
+            Player.Wait(3);
+        }
+        Assert.Equal("60", Fixture.Text(Fixture.Items + "Diamond/Count"));
+        Fixture.Click(Buy + "LockedPanel/UnlockByBuy/BuyButton");
+        Player.Wait(0.1f);
+        Assert.Equal("0", Fixture.Text(Fixture.Items + "Diamond/Count"));
+        Assert.False(Fixture.Shown(Buy + "LockedPanel"));
+        Assert.True(Fixture.Shown(Buy + "UnLockPanel/PlayButton"));
+        Assert.False(Fixture.Shown(Shop + "DiamondTab"));
+
+        Fixture.Restart();
+        Assert.True(Fixture.Shown(Buy + "UnLockPanel/PlayButton"));
+        Assert.False(Fixture.Shown(Buy + "LockedPanel"));
+        Assert.Equal("0", Fixture.Text(Fixture.Items + "Diamond/Count"));
+        Fixture.Click(Buy + "LockedIcon");
+        Player.Wait(16);
+        Assert.Equal("Deep House", Music.clip.name);
+        Assert.InRange(Music.time, 55f, 57f);
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void PreviewLoadsTheCloudClipPlaysFifteenSecondsInALoopThenGoesBack()
+    {
+        Fixture.Boot();
+        Fixture.Click(Buy + "LockedIcon");
+        Assert.True(Fixture.Shown(Buy + "bg/StageImage/LoadProgress"));
+        Player.Wait(0.5f);
+        Assert.False(Fixture.Shown(Buy + "bg/StageImage/LoadProgress"));
+        Assert.Equal("Deep House", Music.clip.name);
+        Assert.InRange(Music.time, 40f, 41f);
+        Assert.Equal("icon_home_player02", Sprite(Buy + "LockedIcon/LockedIcon"));
+        Transform cd = Player.Find(Buy + "bg/StageImage").transform;
+        float angle = cd.localEulerAngles.z;
+        Player.Wait(15);
+        Assert.True(Music.isPlaying);
+        Assert.InRange(Music.time, 40f, 42f);
+        Assert.NotEqual(angle, cd.localEulerAngles.z);
+
+        Fixture.Click(Buy + "LockedIcon");
+        Assert.Equal("Beautiful Day", Music.clip.name);
+        Assert.InRange(Music.time, 0f, 0.1f);
+        Assert.Equal("icon_home_player", Sprite(Buy + "LockedIcon/LockedIcon"));
+        angle = cd.localEulerAngles.z;
+        Player.Wait(1);
+        Assert.Equal(angle, cd.localEulerAngles.z);
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void AClipInNoBundleCacheOrBucketFailsThePreviewAndTheTryGoesBackToTheMenu()
+    {
+        string empty = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        System.IO.Directory.CreateDirectory(empty);
+        Environment.SetEnvironmentVariable("FIREBASE_STORAGE_BUCKET", empty);
+        try
+        {
+            Fixture.Boot();
+            StageFixture.BreakLine(5);
+            Fixture.Click(Buy + "LockedIcon");
+            Player.Wait(0.5f);
+            Assert.Equal("404 not found", Fixture.Text("pfb_MessagePanel(Clone)/Message"));
+            Assert.False(Fixture.Shown(Buy + "bg/StageImage/LoadProgress"));
+            Assert.False(Music.isPlaying);
+            Assert.Equal("icon_home_player", Sprite(Buy + "LockedIcon/LockedIcon"));
+
+            Fixture.Click("pfb_MessagePanel(Clone)/CloseButton");
+            Fixture.Click(Buy + "LockedPanel/UnlockByBuy/TryButton");
+            Player.Wait(3);
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+            Assert.True(Fixture.Shown(Buy + "LockedPanel/UnlockByBuy/TryButton"));
+            Assert.Equal("Beautiful Day", Music.clip.name);
+            Assert.True(Music.isPlaying);
+            Assert.Equal("15", Energy);
+            Fixture.NoErrors();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("FIREBASE_STORAGE_BUCKET", null);
+        }
+    }
+
+    [Fact]
+    public void TryPlaysTheBuyStageByRewardAdWithoutEnergy()
+    {
+        Fixture.Boot();
+        StageFixture.BreakLine(5);
+        Fixture.Click(Buy + "LockedPanel/UnlockByBuy/TryButton");
+        Player.Wait(3);
+
+        Opened("Stage_5");
+        Assert.Equal("Deep House", StageManager.Instance.GetComponent<AudioSource>().clip.name);
+        Assert.Equal(15, PlayerPrefs.GetInt("Energy", 0));
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void TopPlaySpendsOneEnergyWithTheHeartAndOpensTheLastStage()
+    {
+        Fixture.Boot();
+        StageFixture.BreakLine(0);
+        Assert.True(Fixture.Shown(Fixture.Home + "AllChanggedUI/Play/Canvas/First"));
+        Fixture.Click(Fixture.Home + "AllChanggedUI/Play");
+
+        Assert.False(Fixture.Shown(Fixture.Home + "AllChanggedUI/Play/Canvas/First"));
+        Assert.Equal("14/15", Energy);
+        Assert.True(Fixture.Shown("pfb_AnimElementPanel(Clone)/pfb_Heart4Deduct(Clone)"));
+        Assert.False(Music.isPlaying);
+        Player.Wait(3);
+        Opened("Stage_0");
+
+        Fixture.Restart();
+        Assert.False(Fixture.Shown(Fixture.Home + "AllChanggedUI/Play/Canvas/First"));
+        Assert.Equal("14/15", Energy);
+        Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void WithNoEnergyPlayOpensTheEnergyShopInstead()
+    {
+        Saved(("Energy", 0));
+        Fixture.Click(Fixture.Home + "pfb_StageButton(Clone)[0]/UnLockPanel/PlayButton");
+        Player.Wait(3);
+
+        Assert.True(IsOn(Shop + "EnergyTab"));
+        Assert.Equal("0/15", Energy);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.Equal("Beautiful Day", Music.clip.name);
+        Assert.True(Music.isPlaying);
+        Fixture.NoErrors();
+    }
+
+    static void Tap(float y)
+    {
+        while (Facade.Instance.stageController.position.y < y)
+        {
+            Player.Frame();
+        }
+        Player.Down(Stage + "StageControllerInputListener");
+        Player.Up(Stage + "StageControllerInputListener");
+    }
+
+    [Fact]
+    public void FinishingWithCrownsUnlocksTheCrownStagesOnReturnToTheMenu()
+    {
+        Fixture.Boot();
+        StageFixture.BreakLine(0);
+        StageFixture.BreakLine(1);
+        Fixture.Click(Fixture.Home + "pfb_StageButton(Clone)[0]/UnLockPanel/PlayButton");
+        Player.Wait(3);
+        Fixture.Click(Stage + "StartByWaitPlayerInputPanel");
+        foreach (float y in StageFixture.Points)
+        {
+            Tap(y - 0.28f);
+            Player.Wait(0.2f);
+        }
+        Player.Wait(15);
+        Assert.Equal("100%", Fixture.Text(Stage + "GameOverPanel/Body/ProgressCenter"));
+        Assert.False(SoundPlaying());
+        Fixture.Click(Stage + "GameOverPanel/Body/QuitButton");
+        if (Fixture.Shown(Stage + "GameOverPanel/DoubleRewardHint"))
+        {
+            Fixture.Click(Stage + "GameOverPanel/Body/QuitButton");
+        }
+
+        Assert.True(SoundPlaying());
+        Assert.Equal("2", Fixture.Text(Fixture.Items + "Crown/Count"));
+        string[] names = { "Happy Corporate", "Soft Instrumental", "Summer Dance" };
+        for (int i = 0; i < names.Length; i++)
+        {
+            Assert.Equal(names[i], Fixture.Text(Unlock + "Slot" + i + "/Name"));
+            Assert.Equal("Anonymous", Fixture.Text(Unlock + "Slot" + i + "/Author"));
+            Assert.True(Fixture.Shown(Group + "[" + i + "]/UnLockPanel/PlayButton"));
+            Assert.Equal(1f, Player.Find(Group + "[" + i + "]/Label").GetComponent<Text>().color.a);
+        }
+        Assert.True(Fixture.Shown(Fixture.Home + "pfb_StageGroup(Clone)[1]/pfb_StageButton(Clone)/LockedPanel"));
+        Assert.False(Fixture.Shown(Fixture.Home + "pfb_StageButton(Clone)[0]/UnLockPanel/StageProgressText"));
+        Assert.Equal("icon_list_crown_hover", Sprite(Fixture.Home + "pfb_StageButton(Clone)[0]/UnLockPanel/GotCrowns/Crown1"));
+
+        Player.Wait(1);
+        Fixture.Click(Unlock + "Slot0/UnLockPanel/PlayButton");
+        Assert.False(Fixture.Shown(Unlock + "Title"));
+        Player.Wait(3);
+        Opened("Stage_1");
+        Assert.Equal(14, PlayerPrefs.GetInt("Energy", 0));
+        Fixture.NoErrors();
+    }
+}
