@@ -158,6 +158,7 @@ public class EnergyTests
         {
             Player.Pause(true);
             Assert.Equal(TimeSpan.FromMinutes(2 * 5), NotificationDelay());
+            // Away until after the notification's time: it fired.
             playerData.PushFinishTime = Ago(1);
             Player.Pause(false);
             Assert.Empty(LocalNotification.Scheduled);
@@ -174,22 +175,22 @@ public class EnergyTests
     public void PurchasedItemsShowTheCongratulationPanel()
     {
         Fixture.Boot();
-        Fixture.Click(Fixture.Items + "Diamond");
+        Fixture.Click(Fixture.Items + "Energy");
         UnityEngine.Purchasing.Store.AnswersPaid = true;
         try
         {
-            Fixture.Click(Shop + "DiamondPage/Diamond100");
-            Assert.Equal("DIAMOND", Fixture.Text(Congratulation + "CongratulationText"));
-            Assert.Equal("100", Fixture.Text(Congratulation + "GetNum"));
-            Assert.Equal("Icon_Diamond", Player.Find(Congratulation + "GetIconSmall").GetComponent<Image>().sprite.name);
-            Fixture.Click(Congratulation + "Button");
-            Assert.False(Fixture.Shown(Congratulation + "GetNum"));
-
-            Fixture.Click(Shop + "EnergyTab");
             Fixture.Click(Shop + "EnergyPage/Energy10");
             Assert.Equal("ENERGY", Fixture.Text(Congratulation + "CongratulationText"));
             Assert.Equal("10", Fixture.Text(Congratulation + "GetNum"));
             Assert.Equal("icon_topbar_hearts", Player.Find(Congratulation + "GetIconSmall").GetComponent<Image>().sprite.name);
+            Fixture.Click(Congratulation + "Button");
+            Assert.False(Fixture.Shown(Congratulation + "GetNum"));
+
+            Fixture.Click(Shop + "ReviveTab");
+            Fixture.Click(Shop + "RevivePage/Revive5");
+            Assert.Equal("REVIVE", Fixture.Text(Congratulation + "CongratulationText"));
+            Assert.Equal("5", Fixture.Text(Congratulation + "GetNum"));
+            Assert.Equal("icon_topbar_hearts 1", Player.Find(Congratulation + "GetIconSmall").GetComponent<Image>().sprite.name);
         }
         finally
         {
@@ -197,8 +198,8 @@ public class EnergyTests
         }
         Fixture.Click(Congratulation + "Button");
         Assert.False(Fixture.Shown(Congratulation + "GetNum"));
-        Assert.Equal("100", Fixture.Text(Fixture.Items + "Diamond/Count"));
         Assert.Equal("25", Fixture.Text(Fixture.Items + "Energy/Count"));
+        Assert.Equal("7", Fixture.Text(Shop + "ReviveNum"));
         Fixture.NoErrors();
     }
 

@@ -121,6 +121,7 @@ namespace UnityEngine.StandIn
 
         static GameObject Target(string path)
         {
+            World.RunStarts();
             GameObject go = Find(path);
             if (go == null || !Visible(go))
             {

@@ -281,20 +281,7 @@ namespace UnityEngine.StandIn
                     operations.Remove(operation);
                 }
             }
-            bool starting = true;
-            while (starting)
-            {
-                starting = false;
-                foreach (Component c in components.ToArray())
-                {
-                    if (c is MonoBehaviour && Live(c) && !c.started)
-                    {
-                        c.started = true;
-                        starting = true;
-                        Send(c, "Start");
-                    }
-                }
-            }
+            RunStarts();
             SendAll("Update");
             RunCoroutines(false);
             SendAll("LateUpdate");
@@ -315,6 +302,25 @@ namespace UnityEngine.StandIn
                 string scene = pendingScene;
                 pendingScene = null;
                 LoadScene(scene);
+            }
+        }
+
+        // Start comes before a script's first Update, and before the input of its frame.
+        internal static void RunStarts()
+        {
+            bool starting = true;
+            while (starting)
+            {
+                starting = false;
+                foreach (Component c in components.ToArray())
+                {
+                    if (c is MonoBehaviour && Live(c) && !c.started)
+                    {
+                        c.started = true;
+                        starting = true;
+                        Send(c, "Start");
+                    }
+                }
             }
         }
 
