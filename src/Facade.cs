@@ -1401,11 +1401,13 @@ public class Facade : MonoBehaviour
         {
             revivePanel.hintText.gameObject.GetComponent<LocalizationText>().key = "Need {0}% more to get New Best!";
             revivePanel.hintText.gameObject.GetComponent<LocalizationText>().func += (x) => { return string.Format(x, to_best - progress); };
+            revivePanel.hintText.gameObject.GetComponent<LocalizationText>().UpdateText();
         }
         else if (progress > 80)
         {
             revivePanel.hintText.gameObject.GetComponent<LocalizationText>().key = "Need {0}% more to get 100% achievemnet";
             revivePanel.hintText.gameObject.GetComponent<LocalizationText>().func += (x) => { return string.Format(x, 100 - progress); };
+            revivePanel.hintText.gameObject.GetComponent<LocalizationText>().UpdateText();
         }
         else
         {

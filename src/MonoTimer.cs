@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Real-clock (DateTime.Now) repeating timer. Play counts duration from start, which may lie in
 /// the past; each frame onUpdate gets the time left. When an interval ends onFinish gets its finish
-/// time and the next interval starts from it, so intervals already passed each fire in turn.
+/// time and the next interval starts from it, so intervals already passed each fire in turn;
+/// a duration of zero or less finishes once and stops.
 /// </summary>
 public class MonoTimer : MonoBehaviour
 {
@@ -45,6 +46,10 @@ public class MonoTimer : MonoBehaviour
         {
             DateTime finishTime = startTime + duration;
             startTime = finishTime;
+            if (duration <= TimeSpan.Zero)
+            {
+                playing = false;
+            }
             if (onFinish != null)
             {
                 onFinish(finishTime);

@@ -168,7 +168,7 @@ public class StageTests
     [Fact]
     public void DeathOffersTheReviveCoinAndRevivingReturnsToTheLastRevivePoint()
     {
-        Play(() => StageFixture.BreakLine(0));
+        Play(() => StageFixture.BreakLine(0), "StageProgress0", 3);
         Hit(0);
         Hit(1);
         Hit(2);
@@ -178,7 +178,7 @@ public class StageTests
         Assert.False(Fixture.Shown(Revive + "Progress"));
         Player.Wait(1.2f);
         Assert.Equal("2%", Fixture.Text(Revive + "Progress"));
-        Assert.Equal("Continue from the last checkpoint?", Fixture.Text(Revive + "Hint"));
+        Assert.Equal("Need 1% more to get New Best!", Fixture.Text(Revive + "Hint"));
         Assert.False(Fixture.Shown(Revive + "ContinueByRewardButton"));
         Assert.Equal("2", Item("Resurrection"));
         Assert.Equal("14/15", Item("Energy"));
@@ -207,6 +207,7 @@ public class StageTests
         Hit(0);
         TapAt(4.6f);
         Player.Wait(1.2f);
+        Assert.Equal("Continue from the last checkpoint?", Fixture.Text(Revive + "Hint"));
         Assert.False(Fixture.Shown(Revive + "ContinueButton"));
         Fixture.Click(Revive + "ContinueByRewardButton");
         Player.Wait(1);
