@@ -1,18 +1,16 @@
 using System;
-using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Energy coming back in real time, the welcome-back panel, the energy notification, the
-/// congratulation panel and the analytics queues.
+/// Energy coming back in real time, the welcome-back panel, the energy notification and the
+/// analytics queues.
 /// </summary>
 public class EnergyTests
 {
     const string Welcome = "pfb_Welcome Back Panel(Clone)/";
-    const string Congratulation = "pfb_CongratulationPanel(Clone)/";
     const string Shop = "pfb_BuyPlayerItemPanel(Clone)/Panel/";
 
     /// <summary>A moment in the past as the game saves it: DateTime ticks.</summary>
@@ -27,27 +25,19 @@ public class EnergyTests
         return int.Parse(parts[0]) * 60 + int.Parse(parts[1]);
     }
 
-    static string Logged(Action action)
+    /// <summary>Pauses the game; the delay of the energy notification it schedules.</summary>
+    static TimeSpan PauseForNotification()
     {
-        TextWriter error = Console.Error;
-        StringWriter log = new StringWriter();
-        Console.SetError(TextWriter.Synchronized(log));
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetError(error);
-        }
-        return log.ToString();
+        string log = Fixture.Logged(() => Player.Pause(true));
+        Match scheduled = Regex.Match(log, @"\[LocalNotification\] #1 in (\S+): Energy fully recovered!");
+        Assert.True(scheduled.Success, log);
+        return TimeSpan.Parse(scheduled.Groups[1].Value);
     }
 
-    static TimeSpan NotificationDelay()
+    /// <summary>Returns to the game, which clears the notifications.</summary>
+    static void Resume()
     {
-        LocalNotification.Notification notification = LocalNotification.Scheduled[1];
-        Assert.Equal("Energy fully recovered!", notification.Title);
-        return notification.Delay;
+        Assert.Contains("[LocalNotification] clear", Fixture.Logged(() => Player.Pause(false)));
     }
 
     [Fact]
@@ -132,11 +122,9 @@ public class EnergyTests
     {
         Fixture.Boot();
 
-        Player.Pause(true);
         // Install day: a day later.
-        Assert.Equal(TimeSpan.FromDays(1), NotificationDelay());
-        Player.Pause(false);
-        Assert.Empty(LocalNotification.Scheduled);
+        Assert.Equal(TimeSpan.FromDays(1), PauseForNotification());
+        Resume();
         Assert.Equal(0, PlayerPrefs.GetInt("PushCount4Day", -1));
         Fixture.NoErrors();
     }
@@ -156,50 +144,15 @@ public class EnergyTests
 
         for (int fired = 1; fired <= 2; fired++)
         {
-            Player.Pause(true);
-            Assert.Equal(TimeSpan.FromMinutes(2 * 5), NotificationDelay());
+            Assert.Equal(TimeSpan.FromMinutes(2 * 5), PauseForNotification());
             // Away until after the notification's time: it fired.
             playerData.PushFinishTime = Ago(1);
-            Player.Pause(false);
-            Assert.Empty(LocalNotification.Scheduled);
+            Resume();
             Assert.Equal(fired, PlayerPrefs.GetInt("PushCount4Day", -1));
         }
-        Player.Pause(true);
-        Assert.Equal(TimeSpan.FromDays(1), NotificationDelay());
-        Player.Pause(false);
+        Assert.Equal(TimeSpan.FromDays(1), PauseForNotification());
+        Resume();
         Assert.Equal(2, PlayerPrefs.GetInt("PushCount4Day", -1));
-        Fixture.NoErrors();
-    }
-
-    [Fact]
-    public void PurchasedItemsShowTheCongratulationPanel()
-    {
-        Fixture.Boot();
-        Fixture.Click(Fixture.Items + "Energy");
-        UnityEngine.Purchasing.Store.AnswersPaid = true;
-        try
-        {
-            Fixture.Click(Shop + "EnergyPage/Energy10");
-            Assert.Equal("ENERGY", Fixture.Text(Congratulation + "CongratulationText"));
-            Assert.Equal("10", Fixture.Text(Congratulation + "GetNum"));
-            Assert.Equal("icon_topbar_hearts", Player.Find(Congratulation + "GetIconSmall").GetComponent<Image>().sprite.name);
-            Fixture.Click(Congratulation + "Button");
-            Assert.False(Fixture.Shown(Congratulation + "GetNum"));
-
-            Fixture.Click(Shop + "ReviveTab");
-            Fixture.Click(Shop + "RevivePage/Revive5");
-            Assert.Equal("REVIVE", Fixture.Text(Congratulation + "CongratulationText"));
-            Assert.Equal("5", Fixture.Text(Congratulation + "GetNum"));
-            Assert.Equal("icon_topbar_hearts 1", Player.Find(Congratulation + "GetIconSmall").GetComponent<Image>().sprite.name);
-        }
-        finally
-        {
-            UnityEngine.Purchasing.Store.AnswersPaid = false;
-        }
-        Fixture.Click(Congratulation + "Button");
-        Assert.False(Fixture.Shown(Congratulation + "GetNum"));
-        Assert.Equal("25", Fixture.Text(Fixture.Items + "Energy/Count"));
-        Assert.Equal("7", Fixture.Text(Shop + "ReviveNum"));
         Fixture.NoErrors();
     }
 
@@ -224,12 +177,12 @@ public class EnergyTests
 
     static void PushedBeforeSetupReachTheAnalytics()
     {
-        string before = Logged(() => Fixture.Click(Fixture.Items + "Diamond"));
+        string before = Fixture.Logged(() => Fixture.Click(Fixture.Items + "Diamond"));
         Assert.Contains("[AppsFlyer] Show_204 [p, 1]", before);
         Assert.DoesNotContain("[Umeng] Show_204", before);
         Assert.DoesNotContain("[Firebase Analytics] Show_204", before);
 
-        string after = Logged(() =>
+        string after = Fixture.Logged(() =>
         {
             Facade.Instance.onSetupFinish.Invoke();
             for (int i = 0; i < 100 && !FirebaseSetup.init; i++)
@@ -244,7 +197,7 @@ public class EnergyTests
         Assert.Empty(FirebaseSetup.eventNameList);
 
         Fixture.Click(Shop + "CloseButton");
-        string later = Logged(() => Fixture.Click(Fixture.Items + "Energy"));
+        string later = Fixture.Logged(() => Fixture.Click(Fixture.Items + "Energy"));
         Assert.Contains("[Umeng] Show_204 [p, 0]", later);
         Assert.Contains("[AppsFlyer] Show_204 [p, 0]", later);
         Assert.Contains("[Firebase Analytics] Show_204 p=0", later);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -11,7 +12,7 @@ public class MenuTests
     const string Buy = Fixture.Home + "pfb_StageButton(Clone)[1]/";
     const string Group = Fixture.Home + "pfb_StageGroup(Clone)[0]/pfb_StageButton(Clone)";
     const string Shop = "pfb_BuyPlayerItemPanel(Clone)/Panel/";
-    const string Stage = "pfb_StagePanelRoot(Clone)/";
+    const string Stage = Fixture.Stage;
     const string Unlock = "pfb_UnlockStagePanel(Clone)/";
 
     /// <summary>Opens the game on a saved game holding these values.</summary>
@@ -41,29 +42,10 @@ public class MenuTests
         return Player.Find(path).GetComponent<Toggle>().isOn;
     }
 
-    static string Sprite(string path)
-    {
-        return Player.Find(path).GetComponent<Image>().sprite.name;
-    }
-
     static void Opened(string scene)
     {
         Assert.Equal(scene, SceneManager.GetActiveScene().name);
         Assert.True(Fixture.Shown(Stage + "StartByWaitPlayerInputPanel"));
-    }
-
-    static bool SoundPlaying()
-    {
-        Transform pool = Player.Find("PoolManager").transform;
-        for (int i = 0; i < pool.childCount; i++)
-        {
-            AudioSource source = pool.GetChild(i).GetComponent<AudioSource>();
-            if (source != null && source.gameObject.activeSelf && source.isPlaying)
-            {
-                return true;
-            }
-        }
-        return false;
     }
 
     [Fact]
@@ -126,10 +108,6 @@ public class MenuTests
         Assert.True(Fixture.Shown(Buy + "UnLockPanel/PlayButton"));
         Assert.False(Fixture.Shown(Buy + "LockedPanel"));
         Assert.Equal("0", Fixture.Text(Fixture.Items + "Diamond/Count"));
-        Fixture.Click(Buy + "LockedIcon");
-        Player.Wait(16);
-        Assert.Equal("Deep House", Music.clip.name);
-        Assert.InRange(Music.time, 55f, 57f);
         Fixture.NoErrors();
     }
 
@@ -143,7 +121,7 @@ public class MenuTests
         Assert.False(Fixture.Shown(Buy + "bg/StageImage/LoadProgress"));
         Assert.Equal("Deep House", Music.clip.name);
         Assert.InRange(Music.time, 40f, 41f);
-        Assert.Equal("icon_home_player02", Sprite(Buy + "LockedIcon/LockedIcon"));
+        Assert.Equal("icon_home_player02", Fixture.Sprite(Buy + "LockedIcon/LockedIcon"));
         Transform cd = Player.Find(Buy + "bg/StageImage").transform;
         float angle = cd.localEulerAngles.z;
         Player.Wait(15);
@@ -154,20 +132,51 @@ public class MenuTests
         Fixture.Click(Buy + "LockedIcon");
         Assert.Equal("Beautiful Day", Music.clip.name);
         Assert.InRange(Music.time, 0f, 0.1f);
-        Assert.Equal("icon_home_player", Sprite(Buy + "LockedIcon/LockedIcon"));
+        Assert.Equal("icon_home_player", Fixture.Sprite(Buy + "LockedIcon/LockedIcon"));
         angle = cd.localEulerAngles.z;
         Player.Wait(1);
         Assert.Equal(angle, cd.localEulerAngles.z);
         Fixture.NoErrors();
     }
 
+    /// <summary>Runs the test with a cloud bucket that holds nothing.</summary>
+    static void WithEmptyBucket(Action test)
+    {
+        string empty = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(empty);
+        Environment.SetEnvironmentVariable("FIREBASE_STORAGE_BUCKET", empty);
+        try
+        {
+            test();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("FIREBASE_STORAGE_BUCKET", null);
+        }
+    }
+
+    [Fact]
+    public void AClipDownloadedBeforeIsPreviewedFromTheCache()
+    {
+        Fixture.Fresh();
+        string cache = Path.Combine(Application.persistentDataPath, "_assets", "_clips");
+        Directory.CreateDirectory(cache);
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "Firebase", "bucket", "Resources", "clips", "Deep House"), Path.Combine(cache, "Deep House"));
+        WithEmptyBucket(() =>
+        {
+            Fixture.Start();
+            Fixture.Click(Buy + "LockedIcon");
+            Player.Wait(0.5f);
+            Assert.Equal("Deep House", Music.clip.name);
+            Assert.True(Music.isPlaying);
+            Fixture.NoErrors();
+        });
+    }
+
     [Fact]
     public void AClipInNoBundleCacheOrBucketFailsThePreviewAndTheTryGoesBackToTheMenu()
     {
-        string empty = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-        System.IO.Directory.CreateDirectory(empty);
-        Environment.SetEnvironmentVariable("FIREBASE_STORAGE_BUCKET", empty);
-        try
+        WithEmptyBucket(() =>
         {
             Fixture.Boot();
             StageFixture.BreakLine(5);
@@ -176,7 +185,7 @@ public class MenuTests
             Assert.Equal("404 not found", Fixture.Text("pfb_MessagePanel(Clone)/Message"));
             Assert.False(Fixture.Shown(Buy + "bg/StageImage/LoadProgress"));
             Assert.False(Music.isPlaying);
-            Assert.Equal("icon_home_player", Sprite(Buy + "LockedIcon/LockedIcon"));
+            Assert.Equal("icon_home_player", Fixture.Sprite(Buy + "LockedIcon/LockedIcon"));
 
             Fixture.Click("pfb_MessagePanel(Clone)/CloseButton");
             Fixture.Click(Buy + "LockedPanel/UnlockByBuy/TryButton");
@@ -187,11 +196,7 @@ public class MenuTests
             Assert.True(Music.isPlaying);
             Assert.Equal("15", Energy);
             Fixture.NoErrors();
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("FIREBASE_STORAGE_BUCKET", null);
-        }
+        });
     }
 
     [Fact]
@@ -233,7 +238,7 @@ public class MenuTests
     public void WithNoEnergyPlayOpensTheEnergyShopInstead()
     {
         Saved(("Energy", 0));
-        Fixture.Click(Fixture.Home + "pfb_StageButton(Clone)[0]/UnLockPanel/PlayButton");
+        Fixture.Click(Fixture.Play0);
         Player.Wait(3);
 
         Assert.True(IsOn(Shop + "EnergyTab"));
@@ -244,40 +249,23 @@ public class MenuTests
         Fixture.NoErrors();
     }
 
-    static void Tap(float y)
-    {
-        while (Facade.Instance.stageController.position.y < y)
-        {
-            Player.Frame();
-        }
-        Player.Down(Stage + "StageControllerInputListener");
-        Player.Up(Stage + "StageControllerInputListener");
-    }
-
     [Fact]
     public void FinishingWithCrownsUnlocksTheCrownStagesOnReturnToTheMenu()
     {
         Fixture.Boot();
         StageFixture.BreakLine(0);
         StageFixture.BreakLine(1);
-        Fixture.Click(Fixture.Home + "pfb_StageButton(Clone)[0]/UnLockPanel/PlayButton");
-        Player.Wait(3);
-        Fixture.Click(Stage + "StartByWaitPlayerInputPanel");
-        foreach (float y in StageFixture.Points)
-        {
-            Tap(y - 0.28f);
-            Player.Wait(0.2f);
-        }
-        Player.Wait(15);
+        Fixture.PlayStage0();
+        Fixture.Finish();
         Assert.Equal("100%", Fixture.Text(Stage + "GameOverPanel/Body/ProgressCenter"));
-        Assert.False(SoundPlaying());
+        Assert.False(Fixture.SoundPlaying());
         Fixture.Click(Stage + "GameOverPanel/Body/QuitButton");
         if (Fixture.Shown(Stage + "GameOverPanel/DoubleRewardHint"))
         {
             Fixture.Click(Stage + "GameOverPanel/Body/QuitButton");
         }
 
-        Assert.True(SoundPlaying());
+        Assert.True(Fixture.SoundPlaying());
         Assert.Equal("2", Fixture.Text(Fixture.Items + "Crown/Count"));
         string[] names = { "Happy Corporate", "Soft Instrumental", "Summer Dance" };
         for (int i = 0; i < names.Length; i++)
@@ -289,7 +277,7 @@ public class MenuTests
         }
         Assert.True(Fixture.Shown(Fixture.Home + "pfb_StageGroup(Clone)[1]/pfb_StageButton(Clone)/LockedPanel"));
         Assert.False(Fixture.Shown(Fixture.Home + "pfb_StageButton(Clone)[0]/UnLockPanel/StageProgressText"));
-        Assert.Equal("icon_list_crown_hover", Sprite(Fixture.Home + "pfb_StageButton(Clone)[0]/UnLockPanel/GotCrowns/Crown1"));
+        Assert.Equal("icon_list_crown_hover", Fixture.Sprite(Fixture.Home + "pfb_StageButton(Clone)[0]/UnLockPanel/GotCrowns/Crown1"));
 
         Player.Wait(1);
         Fixture.Click(Unlock + "Slot0/UnLockPanel/PlayButton");

@@ -11,18 +11,7 @@ public class SettingsTests
     const string Settings = "pfb_SettingPanel(Clone)/Bg/";
     const string Message = "pfb_MessagePanel(Clone)/Message";
     const string Shop = "pfb_BuyPlayerItemPanel(Clone)/Panel/";
-    const string Stage = "pfb_StagePanelRoot(Clone)/";
-
-    static string Sprite(string path)
-    {
-        return Player.Find(path).GetComponent<Image>().sprite.name;
-    }
-
-    /// <summary>Whether a sound effect is playing: the pool's sources are active only while they play.</summary>
-    static bool SoundPlaying()
-    {
-        return UnityEngine.Object.FindObjectOfType<AudioSourcePoolAble>() != null;
-    }
+    const string Stage = Fixture.Stage;
 
     static void Back()
     {
@@ -46,32 +35,32 @@ public class SettingsTests
     {
         Fixture.Boot();
         OpenSettings();
-        Assert.Equal("icon_ON", Sprite(Settings + "Chooses/Sound/Switch"));
+        Assert.Equal("icon_ON", Fixture.Sprite(Settings + "Chooses/Sound/Switch"));
 
         Fixture.Click(Settings + "Chooses/Sound");
         Fixture.Click(Settings + "Chooses/Music");
-        Assert.Equal("icon_off", Sprite(Settings + "Chooses/Sound/Switch"));
-        Assert.Equal("icon_set_se02@2x", Sprite(Settings + "Chooses/Sound/Icon"));
-        Assert.Equal("icon_off", Sprite(Settings + "Chooses/Music/Switch"));
+        Assert.Equal("icon_off", Fixture.Sprite(Settings + "Chooses/Sound/Switch"));
+        Assert.Equal("icon_set_se02@2x", Fixture.Sprite(Settings + "Chooses/Sound/Icon"));
+        Assert.Equal("icon_off", Fixture.Sprite(Settings + "Chooses/Music/Switch"));
         Assert.DoesNotContain("music:", Player.Screen());
         Player.Wait(3);
         Facade.Instance.PlaySound("ManyDiamond");
         Player.Frame();
-        Assert.False(SoundPlaying());
+        Assert.False(Fixture.SoundPlaying());
         Fixture.Click(Settings + "Chooses/Music");
-        Assert.Equal("icon_ON", Sprite(Settings + "Chooses/Music/Switch"));
+        Assert.Equal("icon_ON", Fixture.Sprite(Settings + "Chooses/Music/Switch"));
         Assert.Contains("music: Beautiful Day", Player.Screen());
         Fixture.Click(Settings + "Chooses/Music");
 
         Fixture.Restart();
         OpenSettings();
-        Assert.Equal("icon_off", Sprite(Settings + "Chooses/Sound/Switch"));
-        Assert.Equal("icon_set_se02@2x", Sprite(Settings + "Chooses/Music/Icon"));
+        Assert.Equal("icon_off", Fixture.Sprite(Settings + "Chooses/Sound/Switch"));
+        Assert.Equal("icon_set_se02@2x", Fixture.Sprite(Settings + "Chooses/Music/Icon"));
         Fixture.Click(Settings + "Chooses/Sound");
-        Assert.Equal("icon_set_se", Sprite(Settings + "Chooses/Sound/Icon"));
+        Assert.Equal("icon_set_se", Fixture.Sprite(Settings + "Chooses/Sound/Icon"));
         Facade.Instance.PlaySound("ManyDiamond");
         Player.Frame();
-        Assert.True(SoundPlaying());
+        Assert.True(Fixture.SoundPlaying());
         Fixture.NoErrors();
     }
 
@@ -88,6 +77,7 @@ public class SettingsTests
         Assert.False(Fixture.Shown(Settings + "Language"));
         Assert.Equal("简体中文", Fixture.Text(Settings + "Chooses/Language/NowLanguage"));
         Assert.Equal("音乐", Fixture.Text(Settings + "Chooses/Music/Text"));
+        Assert.Equal("[ERROR]", SimpleLocalization.Instance.GetText("No such key"));
         Fixture.Click(Fixture.Tabs + "HomeTab");
         Assert.Equal("开始", Fixture.Text(Fixture.Home + "AllChanggedUI/Play/Text"));
 
@@ -139,20 +129,13 @@ public class SettingsTests
             Assert.True(Fixture.Shown(Settings + "Chooses"));
         }
 
-        TextWriter console = Console.Out;
-        StringWriter printed = new StringWriter();
-        Console.SetOut(printed);
-        try
+        string printed = Fixture.Logged(() =>
         {
             Fixture.Click(Settings + "Chooses/FollowUs");
             Fixture.Click(Settings + "Chooses/RateUs");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("OpenURL https://www.facebook.com/", printed.ToString());
-        Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=", printed.ToString());
+        });
+        Assert.Contains("OpenURL https://www.facebook.com/", printed);
+        Assert.Contains("OpenURL https://play.google.com/store/apps/details?id=", printed);
         Fixture.NoErrors();
     }
 
@@ -197,12 +180,8 @@ public class SettingsTests
         Player.Wait(1);
         Fixture.Click(Fixture.Tabs + "HomeTab");
         StageFixture.BreakLine(0);
-        Fixture.Click(Fixture.Home + "pfb_StageButton(Clone)[0]/UnLockPanel/PlayButton");
-        Player.Wait(3);
-        Fixture.Click(Stage + "StartByWaitPlayerInputPanel");
-        Player.Wait(7);
-        Fixture.Click(Stage + "RevivePanel/SkipButton");
-        Player.Wait(3);
+        Fixture.PlayStage0();
+        Fixture.ToGameOver();
         Assert.True(Fixture.Shown(Stage + "GameOverPanel/Body/QuitButton"));
         Back();
         Player.Wait(1);

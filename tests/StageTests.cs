@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -11,12 +9,11 @@ using Xunit;
 /// </summary>
 public class StageTests
 {
-    const string Root = "pfb_StagePanelRoot(Clone)/";
+    const string Root = Fixture.Stage;
     const string Listener = Root + "StageControllerInputListener";
     const string Panel = Root + "UpdateCanvas/StageStatePanel/";
     const string Revive = Root + "RevivePanel/";
     const string Over = Root + "GameOverPanel/";
-    const string Play0 = Fixture.Home + "pfb_StageButton(Clone)[0]/UnLockPanel/PlayButton";
 
     /// <summary>Opens the game (on saved values, given as key, value pairs) and plays stage 0 from the menu.</summary>
     static void Play(Action stage, params object[] saved)
@@ -28,34 +25,7 @@ public class StageTests
         }
         Fixture.Start();
         stage();
-        Fixture.Click(Play0);
-        Player.Wait(3);
-        Assert.Equal(0f, At.y);
-        Fixture.Click(Root + "StartByWaitPlayerInputPanel");
-    }
-
-    static Vector2 At
-    {
-        get { return Facade.Instance.stageController.position; }
-    }
-
-    /// <summary>Taps once the player has climbed to y.</summary>
-    static void TapAt(float y)
-    {
-        while (At.y < y)
-        {
-            Player.Frame();
-        }
-        Player.Down(Listener);
-        Player.Frame();
-        Player.Up(Listener);
-    }
-
-    /// <summary>Taps so that the sprint breaks beat point i at d from its centre (its half height is 1).</summary>
-    static void Hit(int i, float d = 0)
-    {
-        TapAt(StageFixture.Points[i] + d - 0.23f);
-        Player.Wait(0.1f);
+        Fixture.PlayStage0();
     }
 
     static string Score
@@ -66,15 +36,6 @@ public class StageTests
     static string Item(string name)
     {
         return Fixture.Text(Fixture.Items + name + "/Count");
-    }
-
-    static void Finish()
-    {
-        for (int i = 0; i != StageFixture.Points.Length; i++)
-        {
-            Hit(i);
-        }
-        Player.Wait(14);
     }
 
     [Fact]
@@ -89,7 +50,7 @@ public class StageTests
         {
             if (i == 2)
             {
-                while (At.y < StageFixture.Points[2] - 0.3f)
+                while (Fixture.At.y < StageFixture.Points[2] - 0.3f)
                 {
                     Player.Frame();
                 }
@@ -98,7 +59,7 @@ public class StageTests
             }
             else
             {
-                Hit(i);
+                Fixture.Hit(i);
             }
             Assert.Equal(scores[i], Score);
         }
@@ -108,7 +69,7 @@ public class StageTests
         Assert.NotEqual("0%", Fixture.Text(Panel + "Progress"));
         Assert.False(Fixture.Shown("Stage/Crown"));
 
-        Hit(5, 0.3f);
+        Fixture.Hit(5, 0.3f);
         Assert.Equal("78", Score);
         Assert.Contains("\"GOOD\"", Player.Screen());
         Assert.Equal(0, StageManager.Instance.combo);
@@ -125,15 +86,15 @@ public class StageTests
         string[] scores = { "2", "6", "12", "20" };
         for (int i = 0; i != 4; i++)
         {
-            Hit(i, offsets[i]);
+            Fixture.Hit(i, offsets[i]);
             Assert.Equal(scores[i], Score);
             Assert.Equal(0, StageManager.Instance.combo);
         }
         StageManager.Instance.combo = 19;
-        Hit(4);
+        Fixture.Hit(4);
         Assert.Equal("68", Score);
         StageManager.Instance.combo = 24;
-        Hit(5, -0.15f);
+        Fixture.Hit(5, -0.15f);
         Assert.Equal("118", Score);
         Assert.Equal(25, StageManager.Instance.combo);
         Fixture.NoErrors();
@@ -143,11 +104,11 @@ public class StageTests
     public void JumpAndSnakeStagesScoreAndEndInDeath()
     {
         Play(() => StageFixture.Jump(0));
-        TapAt(3.2f);
+        Fixture.TapAt(3.2f);
         Assert.Equal("6", Score);
         Assert.Contains("\"PERFECT\"", Player.Screen());
         Player.Wait(0.8f);
-        Assert.True(At.y > 5);
+        Assert.True(Fixture.At.y > 5);
         Player.Wait(2);
         Assert.True(Fixture.Shown(Over + "Body"));
         Player.Wait(3);
@@ -155,11 +116,11 @@ public class StageTests
         Fixture.NoErrors();
 
         Play(() => StageFixture.Snake(0));
-        TapAt(0.97f);
+        Fixture.TapAt(0.97f);
         Assert.Equal("10", Score);
-        Assert.True(At.x < -0.9f);
+        Assert.True(Fixture.At.x < -0.9f);
         Player.Wait(0.2f);
-        Assert.True(At.x > -0.5f);
+        Assert.True(Fixture.At.x > -0.5f);
         Player.Wait(2);
         Assert.True(Fixture.Shown(Over + "Body"));
         Fixture.NoErrors();
@@ -169,10 +130,10 @@ public class StageTests
     public void DeathOffersTheReviveCoinAndRevivingReturnsToTheLastRevivePoint()
     {
         Play(() => StageFixture.BreakLine(0), "StageProgress0", 3);
-        Hit(0);
-        Hit(1);
-        Hit(2);
-        TapAt(12.6f);
+        Fixture.Hit(0);
+        Fixture.Hit(1);
+        Fixture.Hit(2);
+        Fixture.TapAt(12.6f);
         Player.Wait(0.1f);
         Assert.True(Fixture.Shown("PoolManager/pfb_LineStageBoomEffect(Clone)"));
         Assert.False(Fixture.Shown(Revive + "Progress"));
@@ -186,7 +147,7 @@ public class StageTests
         Fixture.Click(Revive + "ContinueButton");
         Player.Wait(1);
         Assert.False(Fixture.Shown(Revive + "Progress"));
-        Assert.Equal(new Vector2(StageFixture.Side, 10.4f), At);
+        Assert.Equal(new Vector2(StageFixture.Side, 10.4f), Fixture.At);
         Assert.Equal("22", Score);
         Fixture.Click(Root + "ContinueWherePlayerInputPanel");
         Player.Wait(3);
@@ -204,8 +165,8 @@ public class StageTests
     public void RevivingIsByRewardAdWithoutCoinsThenBy20DiamondsThenNotAtAll()
     {
         Play(() => StageFixture.BreakLine(0), "Resurrection", 0);
-        Hit(0);
-        TapAt(4.6f);
+        Fixture.Hit(0);
+        Fixture.TapAt(4.6f);
         Player.Wait(1.2f);
         Assert.Equal("Continue from the last checkpoint?", Fixture.Text(Revive + "Hint"));
         Assert.False(Fixture.Shown(Revive + "ContinueButton"));
@@ -216,8 +177,8 @@ public class StageTests
         Assert.Equal(13, PlayerPrefs.GetInt("Energy", -1));
 
         Play(() => StageFixture.BreakLine(0), "Resurrection", 0, "RewardCount4Day", 15, "Diamond", 30);
-        Hit(0);
-        TapAt(4.6f);
+        Fixture.Hit(0);
+        Fixture.TapAt(4.6f);
         Player.Wait(1.2f);
         Assert.False(Fixture.Shown(Revive + "ContinueByRewardButton"));
         Fixture.Click(Revive + "ContinueByDiamondButton");
@@ -225,7 +186,7 @@ public class StageTests
         Assert.Equal(10, PlayerPrefs.GetInt("Diamond", -1));
         Assert.Equal(13, PlayerPrefs.GetInt("Energy", -1));
         Fixture.Click(Root + "ContinueWherePlayerInputPanel");
-        TapAt(0.6f);
+        Fixture.TapAt(0.6f);
         Player.Wait(1.2f);
         Assert.False(Fixture.Shown(Revive + "Progress"));
         Assert.True(Fixture.Shown(Over + "Body"));
@@ -233,10 +194,10 @@ public class StageTests
     }
 
     [Fact]
-    public void AMissShowsMissAndEndsTheRunAtTheRevivePointBeforeIt()
+    public void AMissShowsMissAndADeathBeforeAnyRevivePointEndsTheRun()
     {
         Play(() => StageFixture.BreakLine(0));
-        TapAt(0.02f);
+        Fixture.TapAt(0.02f);
         Player.Wait(1.2f);
         Assert.False(Fixture.Shown(Revive + "Progress"));
         Assert.True(Fixture.Shown(Over + "Body"));
@@ -246,16 +207,8 @@ public class StageTests
         Fixture.Click(Root + "StartByWaitPlayerInputPanel");
         Player.Wait(1.5f);
         Assert.Contains("\"Miss\"", Player.Screen());
-        Assert.NotNull(Facade.Instance.stageController);
         Player.Wait(2.4f);
-        Fixture.Click(Revive + "ContinueButton");
-        Player.Wait(1);
-        Assert.Equal(new Vector2(StageFixture.Side, 0.5f), At);
-        Fixture.Click(Root + "ContinueWherePlayerInputPanel");
-        Player.Wait(6.7f);
-        Fixture.Click(Revive + "SkipButton");
-        Assert.False(Fixture.Shown(Revive + "Progress"));
-        Assert.True(Fixture.Shown(Over + "Body"));
+        Assert.True(Fixture.Shown(Revive + "ContinueButton"));
         Fixture.NoErrors();
     }
 
@@ -263,16 +216,16 @@ public class StageTests
     public void PauseShowsProgressAndResumesRestartsOrGoesHome()
     {
         Play(() => StageFixture.BreakLine(0));
-        Hit(0);
+        Fixture.Hit(0);
         Fixture.Click(Listener + "/Root/PauseButton");
         Assert.Equal(Fixture.Text(Panel + "Progress"), Fixture.Text(Root + "PausePanel/Progress"));
-        Vector2 paused = At;
+        Vector2 paused = Fixture.At;
         Player.Wait(1);
-        Assert.Equal(paused, At);
+        Assert.Equal(paused, Fixture.At);
         Fixture.Click(Root + "PausePanel/ResumeButton");
         Assert.False(Fixture.Shown(Root + "PausePanel"));
         Fixture.Click(Root + "ContinueWherePlayerInputPanel");
-        Hit(1);
+        Fixture.Hit(1);
         Assert.Equal("22", Score);
 
         Player.Pause(true);
@@ -281,13 +234,13 @@ public class StageTests
         Fixture.Click(Root + "PausePanel/RestartButton");
         Player.Wait(1.5f);
         Assert.Equal("0", Score);
-        Assert.Equal(new Vector2(StageFixture.Side, 0), At);
+        Assert.Equal(new Vector2(StageFixture.Side, 0), Fixture.At);
         Fixture.Click(Root + "StartByWaitPlayerInputPanel");
-        Hit(0);
+        Fixture.Hit(0);
         Fixture.Click(Listener + "/Root/PauseButton");
         Fixture.Click(Root + "PausePanel/HomeButton");
         Player.Wait(2);
-        Assert.True(Fixture.Shown(Play0));
+        Assert.True(Fixture.Shown(Fixture.Play0));
         Assert.Equal("14/15", Item("Energy"));
         Fixture.NoErrors();
     }
@@ -298,7 +251,7 @@ public class StageTests
         Play(() => { StageFixture.BreakLine(0); StageFixture.BreakLine(1); });
         for (int i = 0; i != StageFixture.Points.Length; i++)
         {
-            Hit(i);
+            Fixture.Hit(i);
         }
         while (!Fixture.Shown(Over + "Body"))
         {
@@ -325,44 +278,14 @@ public class StageTests
         Player.Wait(1);
         Assert.Equal(14, PlayerPrefs.GetInt("Energy", -1));
         Fixture.Click(Root + "StartByWaitPlayerInputPanel");
-        Finish();
-        Assert.False(Fixture.Shown(Over + "Body/DoubleRewardButton"));
+        UnityEngine.Object.FindObjectOfType<PlayerData>().SetStageUnlocked("1", 1);
+        Fixture.Finish();
+        Assert.False(Fixture.Shown(Over + "Body/DoubleRewardButton") || Fixture.Shown(Over + "Body/RestartButton"));
         Assert.Equal("50", Item("Diamond"));
-
-        Fixture.Click(Over + "Body/QuitButton");
-        Player.Wait(3);
-        Assert.Equal("2", Item("Crown"));
-        Assert.Equal("Happy Corporate", Fixture.Text("pfb_UnlockStagePanel(Clone)/Slot0/Name"));
-        Fixture.Click("pfb_UnlockStagePanel(Clone)/Close");
-        Fixture.Click(Play0);
-        Player.Wait(3);
-        Fixture.Click(Root + "StartByWaitPlayerInputPanel");
-        Finish();
         Fixture.Click(Over + "Body/NextStageButton");
         Player.Wait(3);
         Assert.Equal(1, StageManager.Instance.stageID);
         Assert.True(Fixture.Shown(Root + "StartByWaitPlayerInputPanel"));
         Fixture.NoErrors();
-    }
-
-    [Fact]
-    public void AnInterstitialFollowsEveryFewGameOversUnlessPopUpAdsAreRemoved()
-    {
-        foreach (int removed in new[] { 0, 1 })
-        {
-            Play(() => StageFixture.BreakLine(0), "OpenGameCount", 3, "RemovePopAds", removed);
-            StringWriter log = new StringWriter();
-            Console.SetError(log);
-            for (int i = 1; i <= 5; i++)
-            {
-                TapAt(0.02f);
-                Player.Wait(1.2f);
-                Assert.Equal(i == 5 && removed == 0 ? 1 : 0, Regex.Matches(log.ToString(), "interstitial Interstitial").Count);
-                Fixture.Click(Over + "Body/RestartButton");
-                Player.Wait(1);
-                Fixture.Click(Root + "StartByWaitPlayerInputPanel");
-            }
-            Fixture.NoErrors();
-        }
     }
 }

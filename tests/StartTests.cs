@@ -1,10 +1,11 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
-/// <summary>The start: the Setup scene opens the menu.</summary>
+/// <summary>The start: the Setup scene opens the menu once it has loaded and its time has passed.</summary>
 public class StartTests
 {
     [Fact]
@@ -25,5 +26,22 @@ public class StartTests
         Assert.Equal("Beautiful Day", Fixture.Text(Fixture.Home + "AllChanggedUI/LastMusicText"));
         Assert.Contains("music: Beautiful Day", screen);
         Fixture.NoErrors();
+    }
+
+    [Fact]
+    public void TheMenuWaitsForTheSceneLoadAndItsTime()
+    {
+        Fixture.Fresh();
+        SetupScene.Register();
+        Player.Open("Setup");
+
+        Player.Wait(3.4f);
+        Assert.Equal("Setup", SceneManager.GetActiveScene().name);
+        Assert.True(Fixture.Shown("pfb_LoadPanel(Clone)"));
+
+        Player.Wait(0.3f);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Assert.False(Fixture.Shown("pfb_LoadPanel(Clone)"));
+        Assert.True(Fixture.Shown(Fixture.Home + "AllChanggedUI/Play"));
     }
 }

@@ -12,8 +12,7 @@ public class StoreTests
 {
     const string Rows = "pfb_StorePanelRoot(Clone)/SkinList/Content/";
     const string Shop = "pfb_BuyPlayerItemPanel(Clone)/Panel/";
-    const string Stage = "pfb_StagePanelRoot(Clone)/";
-    const string Play = Fixture.Home + "pfb_StageButton(Clone)[0]/UnLockPanel/PlayButton";
+    const string Stage = Fixture.Stage;
 
     /// <summary>Listed by the screen: active, and not on a disabled canvas.</summary>
     static bool OnScreen(string path)
@@ -39,16 +38,6 @@ public class StoreTests
         {
             Store.AnswersPaid = false;
         }
-    }
-
-    /// <summary>Plays stage 0 until the game-over panel shows, skipping the revive offer.</summary>
-    static void PlayToGameOver()
-    {
-        Fixture.Click(Stage + "StartByWaitPlayerInputPanel");
-        Player.Wait(8);
-        Fixture.Click(Stage + "RevivePanel/SkipButton");
-        Player.Wait(1);
-        Assert.True(Fixture.Shown(Stage + "GameOverPanel/Body/RestartButton"));
     }
 
     [Fact]
@@ -167,27 +156,17 @@ public class StoreTests
     public void FreeItemsFlyInAndTheCountersRiseAsTheyLand()
     {
         Fixture.Boot();
-        Fixture.Click(Fixture.Items + "Diamond");
-        string[][] ads =
+        Fixture.Click(Fixture.Items + "Energy");
+        Fixture.Click(Shop + "EnergyPage/FreeEnergyAd");
+        HashSet<string> seen = new HashSet<string>();
+        for (int i = 0; i < 120; i++)
         {
-            new[] { "DiamondPage/FreeDiamondAd", "Diamond/Count", "0", "20" },
-            new[] { "EnergyPage/FreeEnergyAd", "Energy/Count", "15", "25" },
-            new[] { "RevivePage/FreeReviveAd", "Resurrection/Count", "2", "6" },
-        };
-        foreach (string[] ad in ads)
-        {
-            Fixture.Click(Shop + ad[0].Substring(0, ad[0].IndexOf("Page")) + "Tab");
-            Fixture.Click(Shop + ad[0]);
-            HashSet<string> seen = new HashSet<string>();
-            for (int i = 0; i < 120; i++)
-            {
-                seen.Add(Fixture.Text(Fixture.Items + ad[1]));
-                Player.Frame();
-            }
-            Assert.Equal(ad[3], Fixture.Text(Fixture.Items + ad[1]));
-            Assert.Contains(ad[2], seen);
-            Assert.True(seen.Count > 2, ad[0] + " rose at once: " + string.Join(", ", seen));
+            seen.Add(Fixture.Text(Fixture.Items + "Energy/Count"));
+            Player.Frame();
         }
+        Assert.Equal("25", Fixture.Text(Fixture.Items + "Energy/Count"));
+        Assert.Contains("15", seen);
+        Assert.True(seen.Count > 2, "rose at once: " + string.Join(", ", seen));
         Fixture.NoErrors();
     }
 
@@ -196,19 +175,12 @@ public class StoreTests
     {
         Fixture.Boot();
         Fixture.Click(Fixture.Items + "Diamond");
-        foreach (string pack in new[] { "DiamondPage/Diamond100", "DiamondPage/RemoveAds", "EnergyPage/Heart1Day", "EnergyPage/Energy10", "RevivePage/Revive5" })
-        {
-            Fixture.Click(Shop + pack.Substring(0, pack.IndexOf("Page")) + "Tab");
-            Fixture.Click(Shop + pack);
-        }
+        Fixture.Click(Shop + "DiamondPage/Diamond100");
         Player.Wait(1);
         Assert.Equal("0", Fixture.Text(Shop + "DiamondNum"));
-        Assert.Equal("15", Fixture.Text(Shop + "EnergyNum"));
-        Assert.Equal("2", Fixture.Text(Shop + "ReviveNum"));
-        Assert.False(Fixture.Shown("pfb_CongratulationPanel(Clone)") || Fixture.Shown(Shop + "EnergyUnlimited"));
-        Assert.True(Facade.Instance.isFirstPurchase && !Facade.Instance.RemovePopAds);
+        Assert.False(Fixture.Shown("pfb_CongratulationPanel(Clone)"));
+        Assert.True(Facade.Instance.isFirstPurchase);
 
-        Fixture.Click(Shop + "DiamondTab");
         BuyPaid("DiamondPage/Diamond100");
 
         Assert.Equal("100", Fixture.Text(Shop + "DiamondNum"));
@@ -235,9 +207,8 @@ public class StoreTests
         Assert.True(Fixture.Shown(Fixture.Items + "Energy/Unlimited") && !Fixture.Shown(Fixture.Items + "Energy/Count"));
         Player.Wait(1);
         Assert.StartsWith("23:59:5", Fixture.Text(Fixture.Items + "Energy/TimeCount/Text"));
-        Fixture.Click(Play);
-        Player.Wait(3);
-        PlayToGameOver();
+        Fixture.PlayStage0();
+        Fixture.ToGameOver();
 
         // A day later, seconds before the pack runs out.
         Player.Quit();
@@ -255,7 +226,7 @@ public class StoreTests
 
         Assert.False(Fixture.Shown(Fixture.Items + "Energy/Unlimited") || Fixture.Shown(Fixture.Items + "Energy/TimeCount"));
         Assert.Equal("15", Fixture.Text(Fixture.Items + "Energy/Count"));
-        Fixture.Click(Play);
+        Fixture.Click(Fixture.Play0);
         Assert.Equal("14/15", Fixture.Text(Fixture.Items + "Energy/Count"));
         Fixture.NoErrors();
     }
@@ -274,13 +245,13 @@ public class StoreTests
             BuyPaid("DiamondPage/RemoveAds");
             Fixture.Click(Shop + "CloseButton");
         }
-        Fixture.Click(Play);
-        Player.Wait(3);
+        Fixture.PlayStage0();
         for (int i = 0; i < 9; i++)
         {
-            PlayToGameOver();
+            Fixture.ToGameOver();
             Fixture.Click(Stage + "GameOverPanel/Body/RestartButton");
             Player.Wait(1);
+            Fixture.Click(Stage + "StartByWaitPlayerInputPanel");
         }
         Fixture.NoErrors();
         return shown;

@@ -33,11 +33,8 @@ namespace UnityEngine
 
     public sealed class Material : Object
     {
-        readonly Dictionary<int, float> floats = new Dictionary<int, float>();
-
         public void SetFloat(int nameID, float value)
         {
-            floats[nameID] = value;
         }
     }
 
@@ -201,11 +198,7 @@ namespace UnityEngine
         public WWW(string url)
         {
             string path = url.StartsWith("file://") ? new Uri(url).LocalPath : url;
-            if (url.StartsWith("http://") || url.StartsWith("https://"))
-            {
-                errorText = "Cannot connect to destination host";
-            }
-            else if (!File.Exists(path))
+            if (!File.Exists(path))
             {
                 errorText = "Couldn't open file " + path;
             }

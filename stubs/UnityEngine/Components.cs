@@ -155,8 +155,6 @@ namespace UnityEngine
     {
         [SerializeField]
         float duration = 1;
-        [SerializeField]
-        bool loop;
         float speed = 1;
         Color color = Color.white;
         double playedAt;
@@ -175,7 +173,7 @@ namespace UnityEngine
 
         public bool isPlaying
         {
-            get { return playing && go.activeInHierarchy && (loop || (Time.now - playedAt) * speed < duration); }
+            get { return playing && go.activeInHierarchy && (Time.now - playedAt) * speed < duration; }
         }
 
         public bool isStopped
@@ -225,11 +223,8 @@ namespace UnityEngine
 
     public sealed class Animator : Behaviour
     {
-        internal string state;
-
         public void Play(string stateName, int layer, float normalizedTime)
         {
-            state = stateName;
         }
     }
 
