@@ -33,6 +33,18 @@ static class Fixture
         Start();
     }
 
+    /// <summary>Opens the game on a saved game holding these values, energy counted from now.</summary>
+    public static void Saved(params (string key, int value)[] ints)
+    {
+        Fresh();
+        foreach (var item in ints)
+        {
+            PlayerPrefs.SetInt(item.key, item.value);
+        }
+        PlayerPrefs.SetString("ReplyEnergyTime", DateTime.Now.Ticks.ToString());
+        Start();
+    }
+
     /// <summary>Opens the game on what the persistent folder holds and waits for the menu.</summary>
     public static void Start()
     {

@@ -15,18 +15,6 @@ public class MenuTests
     const string Stage = Fixture.Stage;
     const string Unlock = "pfb_UnlockStagePanel(Clone)/";
 
-    /// <summary>Opens the game on a saved game holding these values.</summary>
-    static void Saved(params (string key, int value)[] ints)
-    {
-        Fixture.Fresh();
-        foreach (var item in ints)
-        {
-            PlayerPrefs.SetInt(item.key, item.value);
-        }
-        PlayerPrefs.SetString("ReplyEnergyTime", DateTime.Now.Ticks.ToString());
-        Fixture.Start();
-    }
-
     static AudioSource Music
     {
         get { return Facade.Instance.GetComponent<AudioSource>(); }
@@ -51,7 +39,7 @@ public class MenuTests
     [Fact]
     public void StageListShowsEveryRowsStateBadgeLockPriceAndProgress()
     {
-        Saved(("StageProgress0", 50), ("StageTopDiamond0", 3));
+        Fixture.Saved(("StageProgress0", 50), ("StageTopDiamond0", 3));
 
         string free = Fixture.Home + "pfb_StageButton(Clone)[0]/";
         Assert.Equal("Beautiful Day", Fixture.Text(free + "Label"));
@@ -237,7 +225,7 @@ public class MenuTests
     [Fact]
     public void WithNoEnergyPlayOpensTheEnergyShopInstead()
     {
-        Saved(("Energy", 0));
+        Fixture.Saved(("Energy", 0));
         Fixture.Click(Fixture.Play0);
         Player.Wait(3);
 

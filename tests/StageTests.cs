@@ -15,15 +15,10 @@ public class StageTests
     const string Revive = Root + "RevivePanel/";
     const string Over = Root + "GameOverPanel/";
 
-    /// <summary>Opens the game (on saved values, given as key, value pairs) and plays stage 0 from the menu.</summary>
-    static void Play(Action stage, params object[] saved)
+    /// <summary>Opens the game on a saved game holding these values and plays stage 0 from the menu.</summary>
+    static void Play(Action stage, params (string key, int value)[] saved)
     {
-        Fixture.Fresh();
-        for (int i = 0; i < saved.Length; i += 2)
-        {
-            PlayerPrefs.SetInt((string)saved[i], (int)saved[i + 1]);
-        }
-        Fixture.Start();
+        Fixture.Saved(saved);
         stage();
         Fixture.PlayStage0();
     }
@@ -129,7 +124,7 @@ public class StageTests
     [Fact]
     public void DeathOffersTheReviveCoinAndRevivingReturnsToTheLastRevivePoint()
     {
-        Play(() => StageFixture.BreakLine(0), "StageProgress0", 3);
+        Play(() => StageFixture.BreakLine(0), ("StageProgress0", 3));
         Fixture.Hit(0);
         Fixture.Hit(1);
         Fixture.Hit(2);
@@ -164,7 +159,7 @@ public class StageTests
     [Fact]
     public void RevivingIsByRewardAdWithoutCoinsThenBy20DiamondsThenNotAtAll()
     {
-        Play(() => StageFixture.BreakLine(0), "Resurrection", 0);
+        Play(() => StageFixture.BreakLine(0), ("Resurrection", 0));
         Fixture.Hit(0);
         Fixture.TapAt(4.6f);
         Player.Wait(1.2f);
@@ -176,7 +171,7 @@ public class StageTests
         Assert.Equal(3, PlayerPrefs.GetInt("Resurrection", -1));
         Assert.Equal(13, PlayerPrefs.GetInt("Energy", -1));
 
-        Play(() => StageFixture.BreakLine(0), "Resurrection", 0, "RewardCount4Day", 15, "Diamond", 30);
+        Play(() => StageFixture.BreakLine(0), ("Resurrection", 0), ("RewardCount4Day", 15), ("Diamond", 30));
         Fixture.Hit(0);
         Fixture.TapAt(4.6f);
         Player.Wait(1.2f);
