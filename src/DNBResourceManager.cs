@@ -253,12 +253,24 @@ public class DNBResourceManager : MonoBehaviour
                 clipAsset.AddClip(fileName, asset);
                 Debug.Log("[ResourceManager] 载入本地资源成功:" + path);
 
-                loadActionDict[fileName].CallFinishEvent();
-                loadActionDict.Remove(fileName);
+                // LoadLocalClipAsset loads cached files that no request is waiting on, so there may be
+                // no entry.
+                LoadAction loadAction;
+                if (loadActionDict.TryGetValue(fileName, out loadAction))
+                {
+                    loadAction.CallFinishEvent();
+                    loadActionDict.Remove(fileName);
+                }
             }
             else
             {
                 Debug.Log("[ResourceManager] 载入本地资源失败请检查:" + path);
+                LoadAction loadAction;
+                if (loadActionDict.TryGetValue(fileName, out loadAction))
+                {
+                    loadAction.CallFailedEvent("load failed");
+                    loadActionDict.Remove(fileName);
+                }
             }
         }
         loadCount--;

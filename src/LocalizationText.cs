@@ -64,6 +64,7 @@ public class LocalizationText : LocalizationComponent
     int defaultFontSize;
     RectTransform rectTransform;
     Font defaultFont;
+    FontStyle defaultFontStyle;
 
     /// <summary>
     /// Captures the layout as set up before any language is applied; OnLanguageChange restores
@@ -76,6 +77,7 @@ public class LocalizationText : LocalizationComponent
 
         textComponent = GetComponent<Text>();
         defaultFont = textComponent.font;
+        defaultFontStyle = textComponent.fontStyle;
 
         currenty = (textComponent.transform as RectTransform).anchoredPosition;
         defaultFontSize = textComponent.fontSize;
@@ -89,16 +91,6 @@ public class LocalizationText : LocalizationComponent
     /// </summary>
     protected override void OnLanguageChange(SystemLanguage language)
     {
-        //计算英文长度
-        EnglishLength = CalculateLengthOfText(key, textComponent);
-
-        // The key text itself, measured in the current font, stands in for the English width, so
-        // lengthScale is translated width over key width, e.g. 300 / 150 = 2.0.
-        CurrentLength = CalculateLengthOfText(SimpleLocalization.Instance.GetText(key), textComponent);
-
-        // An empty key gives an EnglishLength of 0, making lengthScale infinite or NaN.
-        float lengthScale = CurrentLength / EnglishLength;
-
         // Read before the font is swapped and written back afterwards, so the colour is kept
         // across the change.
         Color color = GetComponent<Text>().color;
@@ -107,6 +99,7 @@ public class LocalizationText : LocalizationComponent
         // other language always gets channel 1, with bold standing in for that font.
         if (language == SystemLanguage.English)
         {
+            textComponent.fontStyle = defaultFontStyle;
             if (defaultFont == SimpleLocalization.Instance.fontChannelList[2].fontInfoList[0].font)
             {
                 textComponent.font = SimpleLocalization.Instance.fontChannelList[2].fontInfoList[0].font;
@@ -129,16 +122,27 @@ public class LocalizationText : LocalizationComponent
             textComponent.font = SimpleLocalization.Instance.fontChannelList[1].fontInfoList[0].font;
         }
 
+        //计算英文长度
+        EnglishLength = CalculateLengthOfText(key, textComponent);
+
+        // Measured after the font swap: the key text itself, in the new language's font, stands in
+        // for the English width, so lengthScale is translated width over key width, e.g. 300 / 150
+        // = 2.0.
+        CurrentLength = CalculateLengthOfText(SimpleLocalization.Instance.GetText(key), textComponent);
+
+        // An empty key gives an EnglishLength of 0, making lengthScale infinite or NaN.
+        float lengthScale = CurrentLength / EnglishLength;
+
         int fontSize = defaultFontSize;
         foreach (var match in overrideFontSize)
         {
             if (match.language == language)
             {
-                // When the text is wider than the key, the override is scaled by the excess only:
-                // with fontSize 40 and lengthScale 1.5 the result is (int)(40 * 0.5) = 20.
+                // When the text is wider than the key, the override shrinks by the same ratio:
+                // with fontSize 40 and lengthScale 1.5 the result is (int)(40 / 1.5) = 26.
                 if (lengthScale > 1)
                 {
-                    fontSize = (int)(match.fontSize * (lengthScale - 1));
+                    fontSize = (int)(match.fontSize / lengthScale);
                 }
                 else
                 {

@@ -92,8 +92,8 @@ public class SimpleLocalization : MonoBehaviour
     }
 
     /// <summary>
-    /// Matching uses the requested language, not the fallback key, so a language with no font entry
-    /// in the channel, or a channel out of range, returns null.
+    /// A language that is not loaded is matched as the default language; a language with no font
+    /// entry in the channel, or a channel out of range, returns null.
     /// </summary>
     public Font GetFont(SystemLanguage language, int channel)
     {
@@ -106,7 +106,7 @@ public class SimpleLocalization : MonoBehaviour
         {
             foreach (FontInfo fontInfo in fontChannelList[channel].fontInfoList)
             {
-                if (fontInfo.Language == language)
+                if (fontInfo.Language == key)
                 {
                     return fontInfo.font;
                 }
@@ -178,9 +178,11 @@ public class SimpleLocalization : MonoBehaviour
         {
             fullPath = Application.persistentDataPath + "/v" + Application.version + "/Localization/";
         }
-        else if (Application.platform == RuntimePlatform.IPhonePlayer)
+        else
         {
-            fullPath = Application.streamingAssetsPath + "/v" + Application.version + "/Localization/";
+            // iOS and every other player: streaming assets may be read-only, so the cache is kept in
+            // the writable persistent folder as well.
+            fullPath = Application.persistentDataPath + "/v" + Application.version + "/Localization/";
         }
         Debug.Log("[Localization] 读取路径" + fullPath);
 
@@ -218,15 +220,19 @@ public class SimpleLocalization : MonoBehaviour
             File.WriteAllBytes(fullPath + language.ToString() + ".xml", Encoding.UTF8.GetBytes(www.text));
 
             // A successful copy calls SetLanguage again; a failure falls back to
-            // k_defaultLanguage, which repeats if the default file also fails.
+            // k_defaultLanguage, and a failure of the default file itself stops there.
             SetLanguage(language);
         }
         else
         {
             Debug.LogWarning("[Localization]载入失败 :" + www.error);
 
-            SetLanguage(k_defaultLanguage);
+            if (language != k_defaultLanguage)
+            {
+                SetLanguage(k_defaultLanguage);
+            }
         }
+        www.Dispose();
         #endregion
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -157,6 +158,30 @@ public class MenuTests
             Player.Wait(0.5f);
             Assert.Equal("Deep House", Music.clip.name);
             Assert.True(Music.isPlaying);
+            Fixture.NoErrors();
+
+            // Cached clips loaded up front, with no request waiting on them.
+            Fixture.Restart();
+            DNBResourceManager resources = Facade.Instance.GetComponent<DNBResourceManager>();
+            resources.LoadLocalClipAsset(new List<string> { "Deep House" });
+            Player.Frame();
+            Assert.False(resources.isLoading);
+            Fixture.Click(Buy + "LockedIcon");
+            Assert.Equal("Deep House", Music.clip.name);
+            Fixture.NoErrors();
+
+            // A cached file that is no clip fails the preview, and so does the next request for it.
+            File.WriteAllText(Path.Combine(cache, "Deep House"), "broken");
+            Fixture.Restart();
+            for (int i = 0; i < 2; i++)
+            {
+                Fixture.Click(Buy + "LockedIcon");
+                Player.Wait(0.5f);
+                Assert.Equal("load failed", Fixture.Text("pfb_MessagePanel(Clone)/Message"));
+                Assert.False(Fixture.Shown(Buy + "bg/StageImage/LoadProgress"));
+                Fixture.Click("pfb_MessagePanel(Clone)/CloseButton");
+                Fixture.Click(Buy + "LockedIcon");
+            }
             Fixture.NoErrors();
         });
     }

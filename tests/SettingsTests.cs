@@ -68,6 +68,9 @@ public class SettingsTests
     public void LanguageListLoadsChineseKeepsItAndRestoresEnglish()
     {
         Fixture.Boot();
+        // A font size for Chinese on a text whose translation is a little wider than its key.
+        string first = Fixture.Home + "AllChanggedUI/Play/Canvas/First";
+        Player.Find(first).GetComponent<LocalizationText>().overrideFontSize.Add(new LocalizationText.FontSizeMatch { language = SystemLanguage.ChineseSimplified, fontSize = 40 });
         OpenSettings();
         ChooseLanguage("ChineseSimplified");
         Assert.Equal("Loading...", Fixture.Text(Message));
@@ -80,13 +83,18 @@ public class SettingsTests
         Assert.Equal("[ERROR]", SimpleLocalization.Instance.GetText("No such key"));
         Fixture.Click(Fixture.Tabs + "HomeTab");
         Assert.Equal("开始", Fixture.Text(Fixture.Home + "AllChanggedUI/Play/Text"));
+        Assert.Equal(37, Player.Find(first).GetComponent<Text>().fontSize);
 
         Fixture.Restart();
         Assert.Equal("开始", Fixture.Text(Fixture.Home + "AllChanggedUI/Play/Text"));
         OpenSettings();
         Assert.Equal("简体中文", Fixture.Text(Settings + "Chooses/Language/NowLanguage"));
+        // A title in the title font (channel 2), which other languages show in bold.
+        Text title = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("pfb_UnlockStagePanel").transform.Find("Title").gameObject).GetComponent<Text>();
+        Assert.Equal(FontStyle.Bold, title.fontStyle);
         ChooseLanguage("English");
         Player.Wait(0.5f);
+        Assert.Equal(FontStyle.Normal, title.fontStyle);
         Assert.Equal("English", Fixture.Text(Settings + "Chooses/Language/NowLanguage"));
         Assert.False(Fixture.Shown(Message));
         Fixture.Click(Fixture.Tabs + "HomeTab");

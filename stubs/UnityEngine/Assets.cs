@@ -237,6 +237,11 @@ namespace UnityEngine
         {
             get { return data == null ? null : AssetBundle.FromText(text); }
         }
+
+        /// <summary>Holds nothing native here: the read file is plain managed memory.</summary>
+        public void Dispose()
+        {
+        }
     }
 
     public sealed class AssetBundle : Object
