@@ -42,7 +42,7 @@ public class AdsEvent : MonoBehaviour {
     /// 使用 GameOverPanel 弹出广告的getDiamond接口
     /// </summary>
     public void OnDidGiven_GameOverPanel_20Diamonds() {
-        Facade.Instance.OnDidGive_FreeDiamonds(m_DiamondStartTransf, Facade.Instance.PlayerItemPanelEnergyImageTransf, 20);
+        Facade.Instance.OnDidGive_FreeDiamonds(m_DiamondStartTransf, m_DiamondTargetTransf, 20);
     }
 
 

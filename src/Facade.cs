@@ -804,7 +804,7 @@ public class Facade : MonoBehaviour
 
     public void ShowReviveByDiamondButtonAtRevivePanel()
     {
-        if (playerData.Diamond < 20 || playerData.Energy <= 0)
+        if (playerData.Diamond < 20 || (playerData.Energy <= 0 && HeartIsExpiration))
         {
             CloseRevivePanel();
             ShowGameOverPanel();
@@ -1220,7 +1220,7 @@ public class Facade : MonoBehaviour
         bool hasNewCrown = false;
         var currentCrown = playerData.GetCrown(stageManager.stageID.ToString());
         //历史最佳是100%且当前皇冠数较高时才为新的皇冠数
-        if (progressValue == 100 && crownnum >= currentCrown)
+        if (progressValue == 100 && crownnum > currentCrown)
         {
             if (unlockstage)
             {
@@ -1381,7 +1381,7 @@ public class Facade : MonoBehaviour
             revivePanel.continueByRewardButton.SetActive(true);
             revivePanel.continueByDiamondButton.SetActive(false);
         }
-        else if (playerData.Diamond >= 20)
+        else if (playerData.Diamond >= 20 && (playerData.Energy > 0 || !HeartIsExpiration))
         {
             revivePanel.continueButton.SetActive(false);
             ShowReviveByDiamondButtonAtRevivePanel();
@@ -1605,7 +1605,7 @@ public class Facade : MonoBehaviour
 
     public bool TryRestartStage()
     {
-        if (playerData.Energy > 0)
+        if (playerData.Energy > 0 || !HeartIsExpiration)
         {
             ShowBlockUIRaycastPanel();
             RestartStageAfterAnim();
@@ -2033,7 +2033,7 @@ public class Facade : MonoBehaviour
     {
         UpdateResurrectionAndUI(playerData.Resurrection + 4);
 
-        if (playerData.Energy > 0)
+        if (playerData.Energy > 0 || !HeartIsExpiration)
         {
             ReviveAfterPlayAnim();
         }

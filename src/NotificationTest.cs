@@ -51,9 +51,8 @@ public class NotificationTest : MonoBehaviour
         {
             System.DateTime installTime = Facade.Instance.InstallTime;
 
-            // Comparing only day-of-year resets the daily count at a new day, but the same date in
-            // different years counts as the same day.
-            if (new System.DateTime(long.Parse(playerData.PushTime)).DayOfYear != now.DayOfYear)
+            // The daily count is reset when the last pause fell on another date.
+            if (new System.DateTime(long.Parse(playerData.PushTime)).Date != now.Date)
             {
                 Debug.Log("从新计数");
                 playerData.PushCount4Day = 0;
@@ -63,7 +62,7 @@ public class NotificationTest : MonoBehaviour
             playerData.PushTime = now.Ticks.ToString();
             // On install day, or when PushCount4Day is above 1, the reminder is put off by a full
             // day (86400 s).
-            if (now.DayOfYear == installTime.DayOfYear || playerData.PushCount4Day > 1)
+            if (now.Date == installTime.Date || playerData.PushCount4Day > 1)
             { 
                 delay = 24 * 60 * 60;
             }
@@ -84,7 +83,7 @@ public class NotificationTest : MonoBehaviour
                 // paused and the pause began today.
                 if (finishTime < now)
                 {
-                    if (pushTime.DayOfYear == now.DayOfYear)
+                    if (pushTime.Date == now.Date)
                     {
                         Debug.Log("计数成功");
                         playerData.PushCount4Day += 1;

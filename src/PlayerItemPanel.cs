@@ -148,10 +148,11 @@ public class PlayerItemPanel : MonoBehaviour {
             }
             timeCount4EnergyText.text = sb.ToString();
         };
-        // When the period ends, the count text comes back with its local y reset to 0, undoing the
-        // raised y of 12 set while a countdown shows.
+        // When the period ends, the timer stops and the count text comes back with its local y reset
+        // to 0, undoing the raised y of 12 set while a countdown shows.
         energyMonoTimer.onFinish += (DateTime time) =>
         {
+            energyMonoTimer.Stop();
             energyText.gameObject.SetActive(true);
             var l = energyText.transform.localPosition.x;
             energyText.transform.localPosition = new Vector3(l, 0, 0);
@@ -198,6 +199,7 @@ public class PlayerItemPanel : MonoBehaviour {
         };
         reviveMonoTimer.onFinish += (DateTime time) =>
         {
+            reviveMonoTimer.Stop();
             reviveUnlimitedIcon.SetActive(false);
             resurrectionText.gameObject.SetActive(true);
             timeCount4ReviveCanvas.SetActive(false);
@@ -223,7 +225,17 @@ public class PlayerItemPanel : MonoBehaviour {
 
     }
 
-
+    /// <summary>
+    /// The timers are kept across scene loads on their own objects, so they go with the panel.
+    /// </summary>
+    private void OnDestroy()
+    {
+        if (energyMonoTimer != null)
+        {
+            Destroy(energyMonoTimer.gameObject);
+            Destroy(reviveMonoTimer.gameObject);
+        }
+    }
 
     #endregion
     #region 本脚本方法功能

@@ -36,12 +36,19 @@ static class Fixture
     /// <summary>Opens the game on a saved game holding these values, energy counted from now.</summary>
     public static void Saved(params (string key, int value)[] ints)
     {
+        Saved(0, ints);
+    }
+
+    /// <summary>As Saved, with the one-day heart pack's unlimited hearts lasting until these ticks (0: none).</summary>
+    public static void Saved(long heartsEnd, params (string key, int value)[] ints)
+    {
         Fresh();
         foreach (var item in ints)
         {
             PlayerPrefs.SetInt(item.key, item.value);
         }
         PlayerPrefs.SetString("ReplyEnergyTime", DateTime.Now.Ticks.ToString());
+        PlayerPrefs.SetString("ExpirationTime4Heart", heartsEnd.ToString());
         Start();
     }
 

@@ -23,6 +23,14 @@ public class StageTests
         Fixture.PlayStage0();
     }
 
+    /// <summary>As Play, on a saved game whose one-day heart pack runs for another day.</summary>
+    static void PlayWithHeartPack(params (string key, int value)[] saved)
+    {
+        Fixture.Saved((DateTime.Now + TimeSpan.FromDays(1)).Ticks, saved);
+        StageFixture.BreakLine(0);
+        Fixture.PlayStage0();
+    }
+
     static string Score
     {
         get { return Fixture.Text(Panel + "Score"); }
@@ -185,6 +193,42 @@ public class StageTests
         Player.Wait(1.2f);
         Assert.False(Fixture.Shown(Revive + "Progress"));
         Assert.True(Fixture.Shown(Over + "Body"));
+        Fixture.NoErrors();
+
+        // The last energy point is spent on the run: 20 diamonds do not revive, the game is over and
+        // only the run's 2 diamonds are added.
+        Play(() => StageFixture.BreakLine(0), ("Resurrection", 0), ("RewardCount4Day", 15), ("Diamond", 30), ("Energy", 1));
+        Fixture.Hit(0);
+        Fixture.TapAt(4.6f);
+        Player.Wait(1.2f);
+        Assert.True(Fixture.Shown(Over + "Body"));
+        Assert.False(Fixture.Shown(Revive + "Progress"));
+        Assert.Equal(32, PlayerPrefs.GetInt("Diamond", -1));
+        Fixture.NoErrors();
+
+        // With unlimited hearts, no energy is needed to revive by reward ad or by diamonds.
+        PlayWithHeartPack(("Resurrection", 0), ("Energy", 0));
+        Fixture.Hit(0);
+        Fixture.TapAt(4.6f);
+        Player.Wait(1.2f);
+        Fixture.Click(Revive + "ContinueByRewardButton");
+        Player.Wait(1);
+        Assert.False(Fixture.Shown("pfb_BuyPlayerItemPanel(Clone)/Panel"));
+        Assert.True(Fixture.Shown(Root + "ContinueWherePlayerInputPanel"));
+        Assert.Equal(3, PlayerPrefs.GetInt("Resurrection", -1));
+        Assert.Equal(0, PlayerPrefs.GetInt("Energy", -1));
+        Fixture.NoErrors();
+
+        PlayWithHeartPack(("Resurrection", 0), ("RewardCount4Day", 15), ("Diamond", 30), ("Energy", 0));
+        Fixture.Hit(0);
+        Fixture.TapAt(4.6f);
+        Player.Wait(1.2f);
+        Assert.False(Fixture.Shown(Over + "Body"));
+        Fixture.Click(Revive + "ContinueByDiamondButton");
+        Player.Wait(1);
+        Assert.True(Fixture.Shown(Root + "ContinueWherePlayerInputPanel"));
+        Assert.Equal(10, PlayerPrefs.GetInt("Diamond", -1));
+        Assert.Equal(0, PlayerPrefs.GetInt("Energy", -1));
         Fixture.NoErrors();
     }
 

@@ -228,6 +228,19 @@ public class StoreTests
         Assert.Equal("15", Fixture.Text(Fixture.Items + "Energy/Count"));
         Fixture.Click(Fixture.Play0);
         Assert.Equal("14/15", Fixture.Text(Fixture.Items + "Energy/Count"));
+        Assert.Matches("^0[12]:[0-5][0-9]$", Fixture.Text(Fixture.Items + "Energy/TimeCount/Text"));
+        Fixture.NoErrors();
+
+        // A pack bought with no energy left: the stage is restarted from its game over all the same.
+        Fixture.Saved((DateTime.Now + TimeSpan.FromDays(1)).Ticks, ("Energy", 0));
+        StageFixture.BreakLine(0);
+        Fixture.PlayStage0();
+        Fixture.ToGameOver();
+        Fixture.Click(Stage + "GameOverPanel/Body/RestartButton");
+        Player.Wait(1);
+        Assert.False(Fixture.Shown(Shop));
+        Assert.True(Fixture.Shown(Stage + "StartByWaitPlayerInputPanel"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Energy", -1));
         Fixture.NoErrors();
     }
 
