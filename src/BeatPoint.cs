@@ -150,10 +150,9 @@ public class BeatPoint : MonoBehaviour, IBeatPointFinder  {
             ++blsc.beatPointIndex;
         }
 
-        finish = true;
-
         if (group == null)
         {
+            finish = true;
             // Hitting a standalone marker that is already finished scores nothing.
             if (lastFinish)
             {
@@ -181,7 +180,8 @@ public class BeatPoint : MonoBehaviour, IBeatPointFinder  {
         }
         else
         {
-            // A grouped marker leaves scoring to its group and only plays the hit effect.
+            // A grouped marker leaves its finish flag and scoring to its group and only plays the
+            // hit effect.
             Facade.Instance.PlayLineStageHitLineEffect(blsc.position, blsc.l_r, lineColor);
             return group.HandleChildHitEvent(blsc, score, groupID);
         }

@@ -124,7 +124,7 @@ public class BeatPointGroup : MonoBehaviour,IBeatPointFinder {
         ++finishCount;
         if(finishCount == pointCount)
         {
-            blsc.beatPointIndex += pointCount;
+            blsc.beatPointIndex = blsc.beatPointList.IndexOf(points[finalPointID]) + 1;
             // The group bonus is 2 per point, so a group of three scores 6.
             int per2Score = finishCount * 2;
             blsc.ScoreUp(per2Score, new Vector3(points[groupID].transform.position.x, points[groupID].transform.position.y, 0f), Quaternion.identity, ScoreHintType.NORMAL);

@@ -396,6 +396,7 @@ public class BreakLineStageController : StageController
                 tex.color = colors2[colorIndex];
                 return false;
             });
+            return false;
         }
 		// A tap starts a sprint only from the l_r side of the centre line, and only once per
 		// crossing (hitLine). Taps are counted, so extra ones wait for the next crossing.
@@ -466,7 +467,8 @@ public class BreakLineStageController : StageController
         hitLine = true;
 
         // The expected index becomes the first marker above the revive position. If none is above,
-        // it keeps its previous value. Markers from that index on are reset.
+        // it becomes the list's end. Markers from that index on are reset.
+        beatPointIndex = beatPointList.Count;
         for (int i = 0; i != beatPointList.Count; ++i)
         {
             if(position.y < beatPointList[i].transform.position.y)
@@ -481,7 +483,7 @@ public class BreakLineStageController : StageController
         }
         // When reviving inside a group, the members before this point stay counted as done:
         // finishCount becomes this point's index in the group.
-        if(beatPointList[beatPointIndex].group!=null)
+        if(beatPointIndex != beatPointList.Count && beatPointList[beatPointIndex].group!=null)
         {
             beatPointList[beatPointIndex].group.finishCount = beatPointList[beatPointIndex].groupID;
         }

@@ -279,7 +279,7 @@ public class JumpStageController : StageController
                         jumping = true;
                         isGround = false;
                         {
-                            float useTime = (nextPosition.y - yPoint) / moveSpeed;
+                            float useTime = (yPoint - position.y) / moveSpeed;
                         position.y = yPoint;
                             jumpPoint.y = yPoint - jumpHeight;
                             jumpPoint.x = bounds.center.x + bounds.size.x * 0.5f * -gravityDir.x + jumpHeight * gravityDir.x + size.x * 0.5f * -gravityDir.x;

@@ -185,7 +185,7 @@ public class SnakeStageController : StageController
         inputCount = 0;
 
         raycastLayerMask = LayerMask.GetMask("SnakeStage");
-        UpdateLineMaterial(clipTimeCount);
+        UpdateLineMaterial((clipTimeCount - 0.2f - startTimePoint) / clipLen);
     }
 
     public override void HandleInput()
@@ -331,9 +331,9 @@ public class SnakeStageController : StageController
     public override void OnStageFinish()
     {
         base.OnStageFinish();
-        // Bonus is 100 when the taps equal the path points minus one; each extra tap divides it,
-        // e.g. 2 extra taps give 50.
-        int addPoint = inputCount == pathPoints.Length - 1 ? 100 : 100 / (inputCount - (pathPoints.Length - 1)) ;
+        // Bonus is 100 when the taps are at most the path points minus one (a revive counts taps
+        // again from zero); each extra tap divides it, e.g. 2 extra taps give 50.
+        int addPoint = inputCount <= pathPoints.Length - 1 ? 100 : 100 / (inputCount - (pathPoints.Length - 1)) ;
         Facade.Instance.UpdateStagePanelScore(stageManager.score + addPoint);
     }
 

@@ -16,8 +16,8 @@ public class StageConfig
         stageList = new List<Stage>();
         TextAsset ts = Facade.Instance.ResourcesLoad<TextAsset>("StageConfig");
         UnityEngine.Debug.Log(ts.text);
-        // A trailing newline leaves an empty last row that int.Parse would reject.
-        string[] splitstr = ts.text.Split('\n');
+        // Trailing line breaks are dropped so that no empty last row reaches int.Parse.
+        string[] splitstr = ts.text.TrimEnd('\r', '\n').Split('\n');
         for (int i = 0; i < splitstr.Length - 2; i++)
         {
             // Splitting on '\r' too strips Windows line endings; columns are id, SN, name, author,

@@ -181,13 +181,13 @@ public abstract class StageController : MonoBehaviour
                 if (crowns != null)
                 {
                     crownStartIndex = 0;
-                    // crownStartIndex becomes the highest index of a crown already hidden, or 0
-                    // when none is.
+                    // crownStartIndex becomes one past the highest index of a crown already hidden,
+                    // or 0 when none is.
                     for (int i = crowns.Length - 1; i != -1; i--)
                     {
                         if (!crowns[i].gameObject.activeSelf)
                         {
-                            crownStartIndex = i;
+                            crownStartIndex = i + 1;
                             break;
                         }
                     }

@@ -589,10 +589,14 @@ public class StageManager : MonoBehaviour
         // Before song time starts, the audio is not touched, so a delayed PlayDelayed is left as
         // is.
         if (clipTimeCount > 0) audioSource.Pause();
+        // Before movement starts, its wait starts again on resume.
+        if (!moving) startMoveTime = -1;
     }
     public void Continue()
     {
         enabled = true;
-        if (clipTimeCount > 0) audioSource.Play();
+        // Inside the audio offset the playback was delayed, so only the rest of the delay is kept.
+        if (clipTimeCount >= offsetTime) audioSource.Play();
+        else if (clipTimeCount > 0) audioSource.PlayDelayed(offsetTime - clipTimeCount);
     }
 }

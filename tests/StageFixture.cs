@@ -8,7 +8,8 @@ using UnityEngine.StandIn;
 /// (private serialized ones by reflection), then activated.
 /// BreakLine: the player climbs 5 units a second from (1.38, 0), on the centre line x = 0 stand beat
 /// points 2 high centred at y = 3, 7, 11, 15, 19, 23 (the last ends the stage); crowns at (-1.38, 6)
-/// and (1.38, 10), 5 diamonds on the way; revive points at y 0.5 and 10.4.
+/// and (1.38, 10), 5 diamonds on the way; revive points at y 0.5 and 10.4. Variants: the points at
+/// 7 and 11 as one BeatPointGroup, or no beat points (and no parent for them) at all.
 /// </summary>
 static class StageFixture
 {
@@ -16,12 +17,12 @@ static class StageFixture
     public static readonly float[] Points = { 3, 7, 11, 15, 19, 23 };
     static readonly Vector2[] Gems = { new Vector2(Side, 1), new Vector2(Side, 2), new Vector2(-Side, 14), new Vector2(Side, 18), new Vector2(-Side, 22) };
 
-    public static void BreakLine(int id)
+    public static void BreakLine(int id, bool grouped = false, bool points = true)
     {
-        Player.RegisterScene("Stage_" + id, BuildBreakLine);
+        Player.RegisterScene("Stage_" + id, () => BuildBreakLine(grouped, points));
     }
 
-    static void BuildBreakLine()
+    static void BuildBreakLine(bool grouped, bool points)
     {
         GameObject root = new GameObject("Stage");
         root.SetActive(false);
@@ -30,10 +31,17 @@ static class StageFixture
         line.position = new Vector2(Side, 0);
         line.turnXPath = new AnimationCurve();
         Set(line.turnXPath, "keys", new[] { new Vector2(0, 0), new Vector2(1, 1) });
-        line.beatPointsParent = Child(root, "BeatPoints", 0, 0).transform;
-        foreach (float y in Points)
+        line.beatPointsParent = points ? Child(root, "BeatPoints", 0, 0).transform : null;
+        GameObject group = null;
+        foreach (float y in points ? Points : new float[0])
         {
-            BeatPoint point = Child(line.beatPointsParent.gameObject, "BeatPoint", 0, y).AddComponent<BeatPoint>();
+            if (grouped && y == Points[1])
+            {
+                group = Child(line.beatPointsParent.gameObject, "BeatPointGroup", 0, 0);
+                group.AddComponent<BeatPointGroup>();
+            }
+            bool inGroup = grouped && (y == Points[1] || y == Points[2]);
+            BeatPoint point = Child(inGroup ? group : line.beatPointsParent.gameObject, "BeatPoint", 0, y).AddComponent<BeatPoint>();
             point.gameObject.layer = Layer("LineStage");
             point.gameObject.AddComponent<SpriteRenderer>();
             point.gameObject.AddComponent<EdgeCollider2D>();
@@ -81,8 +89,9 @@ static class StageFixture
     /// <summary>
     /// Snake: from (0, 0) at 45 degrees (up-left), 4 a second, between walls x = -1.5 and 1.5 (layer
     /// SnakeStage); a tap turns; path points at (-1, 1), (1, 3), (-1, 5), the last ends the stage.
+    /// With revive, a revive point at the second path point (time 1), heading up-left again.
     /// </summary>
-    public static void Snake(int id)
+    public static void Snake(int id, bool revive = false)
     {
         Player.RegisterScene("Stage_" + id, () =>
         {
@@ -102,6 +111,12 @@ static class StageFixture
                 GameObject point = Child(root, "PathPoint", i % 2 == 0 ? -1 : 1, 1 + 2 * i);
                 point.AddComponent<SpriteRenderer>();
                 snake.pathPoints[i] = point.AddComponent<SnakeBeatPoint>();
+            }
+            if (revive)
+            {
+                snake.revivePosition = new[] { new Vector2(1, 3) };
+                snake.reviveTimePoints = new[] { 1f };
+                snake.reviveAngle = new[] { 45 };
             }
             Manager(root, snake);
         });

@@ -28,6 +28,12 @@ public class StageTests
         get { return Fixture.Text(Panel + "Score"); }
     }
 
+    /// <summary>The stage's song time.</summary>
+    static float Music()
+    {
+        return (float)typeof(StageManager).GetField("clipTimeCount", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(StageManager.Instance);
+    }
+
     static string Item(string name)
     {
         return Fixture.Text(Fixture.Items + name + "/Count");
@@ -71,6 +77,17 @@ public class StageTests
         Player.Wait(0.5f);
         Assert.False(Fixture.Shown("Stage/Diamond"));
         Fixture.NoErrors();
+
+        // The points at 7 and 11 form a group: it scores 2 a point once both are hit, and the
+        // point after it is the next one expected.
+        Play(() => StageFixture.BreakLine(0, grouped: true));
+        string[] groupScores = { "10", "10", "14", "30" };
+        for (int i = 0; i != 4; i++)
+        {
+            Fixture.Hit(i);
+            Assert.Equal(groupScores[i], Score);
+        }
+        Fixture.NoErrors();
     }
 
     [Fact]
@@ -110,6 +127,20 @@ public class StageTests
         Assert.Equal("6", Fixture.Text(Over + "Body/Score"));
         Fixture.NoErrors();
 
+        // Running off the ground's far end (y 12, plus half the cube) keeps the frame's step.
+        Play(() => StageFixture.Jump(0));
+        Fixture.TapAt(3.2f);
+        Fixture.TapAt(7.2f);
+        float step = JumpStageController.moveSpeed / 60;
+        while (Fixture.At.y + step < 12.16f)
+        {
+            Player.Frame();
+        }
+        float y = Fixture.At.y;
+        Player.Frame();
+        Assert.Equal(y + step, Fixture.At.y, 3);
+        Fixture.NoErrors();
+
         Play(() => StageFixture.Snake(0));
         Fixture.TapAt(0.97f);
         Assert.Equal("10", Score);
@@ -118,6 +149,21 @@ public class StageTests
         Assert.True(Fixture.At.x > -0.5f);
         Player.Wait(2);
         Assert.True(Fixture.Shown(Over + "Body"));
+        Fixture.NoErrors();
+
+        // Revived at the second point, its tap count starts again from zero; passing the last
+        // point untapped adds the full bonus of 100 to the 10 scored before.
+        Play(() => StageFixture.Snake(0, true));
+        Fixture.TapAt(0.97f);
+        Player.Wait(2.2f);
+        Fixture.Click(Revive + "ContinueButton");
+        Player.Wait(1);
+        Fixture.Click(Root + "ContinueWherePlayerInputPanel");
+        while (!Fixture.Shown(Over + "Body"))
+        {
+            Player.Frame();
+        }
+        Assert.Equal(110, StageManager.Instance.score);
         Fixture.NoErrors();
     }
 
@@ -144,6 +190,7 @@ public class StageTests
         Assert.False(Fixture.Shown(Revive + "Progress"));
         Assert.Equal(new Vector2(StageFixture.Side, 10.4f), Fixture.At);
         Assert.Equal("22", Score);
+        Assert.False(Fixture.Shown("Stage/Crown"));
         Fixture.Click(Root + "ContinueWherePlayerInputPanel");
         Player.Wait(3);
         Assert.Equal("1", Item("Resurrection"));
@@ -153,6 +200,15 @@ public class StageTests
         Player.Wait(7);
         Assert.False(Fixture.Shown(Revive + "Progress"));
         Assert.True(Fixture.Shown(Over + "Body"));
+        Fixture.NoErrors();
+
+        // A stage without beat points: a tap runs into nothing, and the revive returns to the point.
+        Play(() => StageFixture.BreakLine(0, points: false));
+        Fixture.TapAt(1);
+        Player.Wait(1.2f);
+        Fixture.Click(Revive + "ContinueButton");
+        Player.Wait(1);
+        Assert.Equal(new Vector2(StageFixture.Side, 0.5f), Fixture.At);
         Fixture.NoErrors();
     }
 
@@ -210,6 +266,25 @@ public class StageTests
     [Fact]
     public void PauseShowsProgressAndResumesRestartsOrGoesHome()
     {
+        Play(() => StageFixture.BreakLine(0));
+        // Paused before the music's delayed start, then resumed: the music stays 0.5 s behind.
+        Player.Wait(0.7f);
+        Fixture.Click(Listener + "/Root/PauseButton");
+        Player.Wait(1);
+        Fixture.Click(Root + "PausePanel/ResumeButton");
+        Fixture.Click(Root + "ContinueWherePlayerInputPanel");
+        Player.Wait(0.6f);
+        Assert.Equal(Music() - 0.5f, StageManager.Instance.audioSource.time, 3);
+        // Paused before the stage moves, then resumed: the same.
+        Play(() => StageFixture.BreakLine(0));
+        Player.Wait(0.2f);
+        Fixture.Click(Listener + "/Root/PauseButton");
+        Player.Wait(3);
+        Fixture.Click(Root + "PausePanel/ResumeButton");
+        Fixture.Click(Root + "ContinueWherePlayerInputPanel");
+        Player.Wait(1.5f);
+        Assert.Equal(Music() - 0.5f, StageManager.Instance.audioSource.time, 3);
+
         Play(() => StageFixture.BreakLine(0));
         Fixture.Hit(0);
         Fixture.Click(Listener + "/Root/PauseButton");

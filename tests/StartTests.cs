@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -25,6 +26,14 @@ public class StartTests
         Assert.Equal("0", Fixture.Text(Fixture.Items + "Crown/Count"));
         Assert.Equal("Beautiful Day", Fixture.Text(Fixture.Home + "AllChanggedUI/LastMusicText"));
         Assert.Contains("music: Beautiful Day", screen);
+        Fixture.NoErrors();
+
+        // The stage table saved with a line break at its end, as editors do.
+        Fixture.Fresh();
+        TextAsset table = Resources.Load<TextAsset>("StageConfig");
+        typeof(TextAsset).GetField("content", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(table, table.text + "\n");
+        Fixture.Start();
+        Assert.Contains("/Label \"" + stages[stages.Length - 1].Split('\t')[2] + "\"", Player.Screen());
         Fixture.NoErrors();
     }
 
