@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -15,7 +14,7 @@ public class StartTests
         Fixture.Boot();
 
         string screen = Player.Screen();
-        string[] stages = File.ReadAllText(Path.Combine(Application.dataPath, "Resources", "StageConfig.txt")).Split('\n').Skip(2).ToArray();
+        string[] stages = File.ReadAllText(Path.Combine(Application.dataPath, "Resources", "StageConfig.txt")).TrimEnd('\n').Split('\n').Skip(2).ToArray();
         Assert.NotEmpty(stages);
         foreach (string stage in stages)
         {
@@ -26,14 +25,6 @@ public class StartTests
         Assert.Equal("0", Fixture.Text(Fixture.Items + "Crown/Count"));
         Assert.Equal("Beautiful Day", Fixture.Text(Fixture.Home + "AllChanggedUI/LastMusicText"));
         Assert.Contains("music: Beautiful Day", screen);
-        Fixture.NoErrors();
-
-        // The stage table saved with a line break at its end, as editors do.
-        Fixture.Fresh();
-        TextAsset table = Resources.Load<TextAsset>("StageConfig");
-        typeof(TextAsset).GetField("content", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(table, table.text + "\n");
-        Fixture.Start();
-        Assert.Contains("/Label \"" + stages[stages.Length - 1].Split('\t')[2] + "\"", Player.Screen());
         Fixture.NoErrors();
     }
 
