@@ -310,24 +310,19 @@ public class StageTests
     [Fact]
     public void PauseShowsProgressAndResumesRestartsOrGoesHome()
     {
-        Play(() => StageFixture.BreakLine(0));
-        // Paused before the music's delayed start, then resumed: the music stays 0.5 s behind.
-        Player.Wait(0.7f);
-        Fixture.Click(Listener + "/Root/PauseButton");
-        Player.Wait(1);
-        Fixture.Click(Root + "PausePanel/ResumeButton");
-        Fixture.Click(Root + "ContinueWherePlayerInputPanel");
-        Player.Wait(0.6f);
-        Assert.Equal(Music() - 0.5f, StageManager.Instance.audioSource.time, 3);
-        // Paused before the stage moves, then resumed: the same.
-        Play(() => StageFixture.BreakLine(0));
-        Player.Wait(0.2f);
-        Fixture.Click(Listener + "/Root/PauseButton");
-        Player.Wait(3);
-        Fixture.Click(Root + "PausePanel/ResumeButton");
-        Fixture.Click(Root + "ContinueWherePlayerInputPanel");
-        Player.Wait(1.5f);
-        Assert.Equal(Music() - 0.5f, StageManager.Instance.audioSource.time, 3);
+        // Paused inside the music's delayed start (0.7 s in), or before the stage moves (0.2 s in),
+        // then resumed: the music stays 0.5 s behind the song time.
+        foreach (float[] wait in new[] { new[] { 0.7f, 1, 0.6f }, new[] { 0.2f, 3, 1.5f } })
+        {
+            Play(() => StageFixture.BreakLine(0));
+            Player.Wait(wait[0]);
+            Fixture.Click(Listener + "/Root/PauseButton");
+            Player.Wait(wait[1]);
+            Fixture.Click(Root + "PausePanel/ResumeButton");
+            Fixture.Click(Root + "ContinueWherePlayerInputPanel");
+            Player.Wait(wait[2]);
+            Assert.Equal(Music() - 0.5f, StageManager.Instance.audioSource.time, 3);
+        }
 
         Play(() => StageFixture.BreakLine(0));
         Fixture.Hit(0);
