@@ -42,6 +42,14 @@ public class StageTests
         return (float)typeof(StageManager).GetField("clipTimeCount", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(StageManager.Instance);
     }
 
+    /// <summary>Breaks the first beat point, runs into the second and waits for the revive offer.</summary>
+    static void DieAfterTheFirstPoint()
+    {
+        Fixture.Hit(0);
+        Fixture.TapAt(4.6f);
+        Player.Wait(1.2f);
+    }
+
     static string Item(string name)
     {
         return Fixture.Text(Fixture.Items + name + "/Count");
@@ -224,9 +232,7 @@ public class StageTests
     public void RevivingIsByRewardAdWithoutCoinsThenBy20DiamondsThenNotAtAll()
     {
         Play(() => StageFixture.BreakLine(0), ("Resurrection", 0));
-        Fixture.Hit(0);
-        Fixture.TapAt(4.6f);
-        Player.Wait(1.2f);
+        DieAfterTheFirstPoint();
         Assert.Equal("Continue from the last checkpoint?", Fixture.Text(Revive + "Hint"));
         Assert.False(Fixture.Shown(Revive + "ContinueButton"));
         Fixture.Click(Revive + "ContinueByRewardButton");
@@ -236,9 +242,7 @@ public class StageTests
         Assert.Equal(13, PlayerPrefs.GetInt("Energy", -1));
 
         Play(() => StageFixture.BreakLine(0), ("Resurrection", 0), ("RewardCount4Day", 15), ("Diamond", 30));
-        Fixture.Hit(0);
-        Fixture.TapAt(4.6f);
-        Player.Wait(1.2f);
+        DieAfterTheFirstPoint();
         Assert.False(Fixture.Shown(Revive + "ContinueByRewardButton"));
         Fixture.Click(Revive + "ContinueByDiamondButton");
         Player.Wait(1);
@@ -254,9 +258,7 @@ public class StageTests
         // The last energy point is spent on the run: 20 diamonds do not revive, the game is over and
         // only the run's 2 diamonds are added.
         Play(() => StageFixture.BreakLine(0), ("Resurrection", 0), ("RewardCount4Day", 15), ("Diamond", 30), ("Energy", 1));
-        Fixture.Hit(0);
-        Fixture.TapAt(4.6f);
-        Player.Wait(1.2f);
+        DieAfterTheFirstPoint();
         Assert.True(Fixture.Shown(Over + "Body"));
         Assert.False(Fixture.Shown(Revive + "Progress"));
         Assert.Equal(32, PlayerPrefs.GetInt("Diamond", -1));
@@ -264,9 +266,7 @@ public class StageTests
 
         // With unlimited hearts, no energy is needed to revive by reward ad or by diamonds.
         PlayWithHeartPack(("Resurrection", 0), ("Energy", 0));
-        Fixture.Hit(0);
-        Fixture.TapAt(4.6f);
-        Player.Wait(1.2f);
+        DieAfterTheFirstPoint();
         Fixture.Click(Revive + "ContinueByRewardButton");
         Player.Wait(1);
         Assert.False(Fixture.Shown("pfb_BuyPlayerItemPanel(Clone)/Panel"));
@@ -276,9 +276,7 @@ public class StageTests
         Fixture.NoErrors();
 
         PlayWithHeartPack(("Resurrection", 0), ("RewardCount4Day", 15), ("Diamond", 30), ("Energy", 0));
-        Fixture.Hit(0);
-        Fixture.TapAt(4.6f);
-        Player.Wait(1.2f);
+        DieAfterTheFirstPoint();
         Assert.False(Fixture.Shown(Over + "Body"));
         Fixture.Click(Revive + "ContinueByDiamondButton");
         Player.Wait(1);
