@@ -87,9 +87,9 @@ public class Facade : MonoBehaviour
     {
         get
         {
-            DateTime bbb = new DateTime(long.Parse(playerData.InstallTime));
-            DateTime aaa = DateTime.Now;
-            if ((bbb.DayOfYear != aaa.DayOfYear) || (bbb.Year != aaa.Year))
+            DateTime installTime = new DateTime(long.Parse(playerData.InstallTime));
+            DateTime now = DateTime.Now;
+            if ((installTime.DayOfYear != now.DayOfYear) || (installTime.Year != now.Year))
             {
                 return 31;
             }
@@ -259,10 +259,10 @@ public class Facade : MonoBehaviour
     {
         get
         {
-            DateTime bbb = InstallTime;
-            DateTime aaa = DateTime.Now;
+            DateTime installTime = InstallTime;
+            DateTime now = DateTime.Now;
             var UserGroup = "30";
-            if ((bbb.DayOfYear != aaa.DayOfYear) || (bbb.Year != aaa.Year))
+            if ((installTime.DayOfYear != now.DayOfYear) || (installTime.Year != now.Year))
             {
                 UserGroup = "31";
             }
@@ -393,16 +393,16 @@ public class Facade : MonoBehaviour
     public int GetNextStageID()
     {
         var nowid = stageManager.stageID;
-        int beforeStageID = -1;
+        int nextStageID = -1;
         for (int i=nowid+1;i!= stageConfig.stageList.Count; i++)
         {
             if (playerData.GetStageUnlocked(stageConfig[i].id.ToString())==1)
             {
-                beforeStageID = i;
+                nextStageID = i;
                 break;
             }
         }
-        return beforeStageID;
+        return nextStageID;
     }
 
     #region 点击开始游戏按钮
@@ -451,33 +451,33 @@ public class Facade : MonoBehaviour
     {
         var cam = Camera.main;
         //先确定终点
-        Vector2 b = Vector2.zero;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(uiManager.animElementPanel.transform as RectTransform, RectTransformUtility.WorldToScreenPoint(cam, targetTransf.position), cam, out b);
-        Vector2 a = Vector2.zero;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(uiManager.animElementPanel.transform as RectTransform, RectTransformUtility.WorldToScreenPoint(cam, startTransf.position), cam, out a);
-        actionQueue.PushNode(uiManager.animElementPanel.GetFlyDiamondNode(b, a, diamond, targetTransf));
+        Vector2 targetPos = Vector2.zero;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(uiManager.animElementPanel.transform as RectTransform, RectTransformUtility.WorldToScreenPoint(cam, targetTransf.position), cam, out targetPos);
+        Vector2 startPos = Vector2.zero;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(uiManager.animElementPanel.transform as RectTransform, RectTransformUtility.WorldToScreenPoint(cam, startTransf.position), cam, out startPos);
+        actionQueue.PushNode(uiManager.animElementPanel.GetFlyDiamondNode(targetPos, startPos, diamond, targetTransf));
     }
 
     public void OnDidGive_FreeRevive(Transform start, Transform target, int reviveCount)
     {
         var cam = Camera.main;
         //先确定终点
-        Vector2 b = Vector2.zero;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(uiManager.animElementPanel.transform as RectTransform, RectTransformUtility.WorldToScreenPoint(cam, target.position), cam, out b);
-        Vector2 a = Vector2.zero;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(uiManager.animElementPanel.transform as RectTransform, RectTransformUtility.WorldToScreenPoint(cam, start.position), cam, out a);
-        actionQueue.PushNode(uiManager.animElementPanel.GetFlyReviveNode(b, a, reviveCount, target));
+        Vector2 targetPos = Vector2.zero;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(uiManager.animElementPanel.transform as RectTransform, RectTransformUtility.WorldToScreenPoint(cam, target.position), cam, out targetPos);
+        Vector2 startPos = Vector2.zero;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(uiManager.animElementPanel.transform as RectTransform, RectTransformUtility.WorldToScreenPoint(cam, start.position), cam, out startPos);
+        actionQueue.PushNode(uiManager.animElementPanel.GetFlyReviveNode(targetPos, startPos, reviveCount, target));
     }
 
     public void OnDidGive_FreeEnergy(Transform start, Transform target)
     {
         var cam = Camera.main;
         //先确定终点
-        Vector2 b = Vector2.zero;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(uiManager.animElementPanel.transform as RectTransform, RectTransformUtility.WorldToScreenPoint(cam, target.position), cam, out b);
-        Vector2 a = Vector2.zero;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(uiManager.animElementPanel.transform as RectTransform, RectTransformUtility.WorldToScreenPoint(cam, start.position), cam, out a);
-        actionQueue.PushNode(uiManager.animElementPanel.GetFlyEnergyNode(b, a, 10, target));
+        Vector2 targetPos = Vector2.zero;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(uiManager.animElementPanel.transform as RectTransform, RectTransformUtility.WorldToScreenPoint(cam, target.position), cam, out targetPos);
+        Vector2 startPos = Vector2.zero;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(uiManager.animElementPanel.transform as RectTransform, RectTransformUtility.WorldToScreenPoint(cam, start.position), cam, out startPos);
+        actionQueue.PushNode(uiManager.animElementPanel.GetFlyEnergyNode(targetPos, startPos, 10, target));
     }
     public void GetItem(ItemGetData data, bool showPanel, bool showRewardAdButton)
     {
@@ -1396,11 +1396,11 @@ public class Facade : MonoBehaviour
 
         revivePanel.progressText.text = progress.ToString() + "%";
         revivePanel.gameObject.SetActive(true);
-        var to_best = playerData.GetStageProgress(stageManager.stageID.ToString());
-        if (to_best > progress && to_best - progress < 15)
+        var bestProgress = playerData.GetStageProgress(stageManager.stageID.ToString());
+        if (bestProgress > progress && bestProgress - progress < 15)
         {
             revivePanel.hintText.gameObject.GetComponent<LocalizationText>().key = "Need {0}% more to get New Best!";
-            revivePanel.hintText.gameObject.GetComponent<LocalizationText>().func += (x) => { return string.Format(x, to_best - progress); };
+            revivePanel.hintText.gameObject.GetComponent<LocalizationText>().func += (x) => { return string.Format(x, bestProgress - progress); };
             revivePanel.hintText.gameObject.GetComponent<LocalizationText>().UpdateText();
         }
         else if (progress > 80)
@@ -1438,7 +1438,7 @@ public class Facade : MonoBehaviour
     public void BuySkinByAd()
     {
         var panel = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.transform.parent;
-        string skinId = panel.transform.Find("Name").GetComponent<LocalizationText>().key;
+        string skinName = panel.transform.Find("Name").GetComponent<LocalizationText>().key;
         panel.Find("Having").gameObject.SetActive(true);
         panel.Find("Having/Equipped").GetComponent<Image>().sprite = GetSprite("icon_btn_bg");
         panel.Find("Having/Equipped/Text").GetComponent<LocalizationText>().key = "Equip";
@@ -1738,7 +1738,7 @@ public class Facade : MonoBehaviour
     void TryUnlockStageWithCrown()
     {
         var parent = uiManager.stageMenuPanel.stageButtonParentNode;
-        int count = GetAllCrown();
+        int crownCount = GetAllCrown();
         var stageList = stageConfig.stageList;
         List<UnlockStageParam> param = new List<UnlockStageParam>();
         foreach (var item in stageList)
@@ -1748,7 +1748,7 @@ public class Facade : MonoBehaviour
                 //检测已解锁且未显示解锁动画的关卡，解锁并显示
                 if (playerData.GetStageUnlocked(item.id.ToString()) == 0)
                 {
-                    if (item.unlockCrownNum <= count)
+                    if (item.unlockCrownNum <= crownCount)
                     {
                         param.Add(new UnlockStageParam()
                         {
