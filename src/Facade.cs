@@ -710,8 +710,7 @@ public class Facade : MonoBehaviour
 
     public void UpdateStagePanelScore(int newScore)
     {
-        var stagePlayerPanel = uiManager.stagePlayerPanel;
-        stagePlayerPanel.scoreText.text = newScore.ToString();
+        uiManager.stagePlayerPanel.scoreText.text = newScore.ToString();
         stageManager.score = newScore;
     }
 
@@ -1133,8 +1132,7 @@ public class Facade : MonoBehaviour
 
     public GotScoreHit ShowLineStageMissHint(Vector3 position)
     {
-        GotScoreHit r = poolManager.gotScoreHitPool.Allocate().Show(position, Instance.GetLocalizationText("Miss"));
-        return r;
+        return poolManager.gotScoreHitPool.Allocate().Show(position, Instance.GetLocalizationText("Miss"));
     }
 
     public void OnPlayerDie(StageController controller, bool canRevive)
