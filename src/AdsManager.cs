@@ -224,16 +224,16 @@ public class AdsManager : MonoBehaviour {
         }
         Facade.Instance.HideMessagePanel();
         //收集信息用于打点
-        string numStr = string.Empty;
+        string resultCode = string.Empty;
         // Given and clicked logs 411, given only logs 410, and closed without a reward logs 422.
         if (didGiven && didClick) {
-            numStr = "411";
+            resultCode = "411";
         } else if (didGiven) {
-            numStr = "410";
+            resultCode = "410";
         } else {
-            numStr = "422";
+            resultCode = "422";
         }
-        PushEventButton.PushEvent4AD(nowADButton, addStr4Button, numStr);
+        PushEventButton.PushEvent4AD(nowADButton, addStr4Button, resultCode);
     }
 
     void actionForSdkRewardDidGiven(string placeId, string msg) {
