@@ -23,11 +23,11 @@ public class NotificationTest : MonoBehaviour
         DateTime now = System.DateTime.Now;
 
         DateTime pushTime = now + System.TimeSpan.FromSeconds(s);
-        string familyName = SimpleLocalization.Instance.GetText("Tap to play now");
-        string mothName = SimpleLocalization.Instance.GetText("Energy fully recovered!");
+        string message = SimpleLocalization.Instance.GetText("Tap to play now");
+        string title = SimpleLocalization.Instance.GetText("Energy fully recovered!");
         Debug.Log("下次push时间" + pushTime);
 
-        LocalNotification.SendNotification(1, System.TimeSpan.FromSeconds(s), mothName, familyName, new UnityEngine.Color32(1, 1, 1, 1), true, true, true, "bigicon", "boing", "default", "default");
+        LocalNotification.SendNotification(1, System.TimeSpan.FromSeconds(s), title, message, new UnityEngine.Color32(1, 1, 1, 1), true, true, true, "bigicon", "boing", "default", "default");
     }
 
     public void Stop()
