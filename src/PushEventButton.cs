@@ -76,9 +76,9 @@ public class PushEventButton : MonoBehaviour {
 
         if(button!= AdButton.ADInsert207) {
             // Copies the dictionary so adding "p" does not change the first event's parameters.
-            var dict2 = new Dictionary<string, string>(dict);
-            dict2.Add("p", eventName);
-            PushEvent(PushEventType.AD.ToString(), dict2);
+            var adEventDict = new Dictionary<string, string>(dict);
+            adEventDict.Add("p", eventName);
+            PushEvent(PushEventType.AD.ToString(), adEventDict);
         }
     }
 
