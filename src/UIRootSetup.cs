@@ -16,7 +16,7 @@ public class UIRootSetup : MonoBehaviour
         // Overrides any Inspector value.
         offset = 88f;
         bool isIPhoneX = false;
-        string iphoneX = SystemInfo.deviceModel;
+        string deviceModel = SystemInfo.deviceModel;
         if (isIPhoneX)
         {
             RectTransform rt = transform as RectTransform;
