@@ -45,11 +45,11 @@ public class UmengSetup : MonoBehaviour
         {
             PushEventButton.PushUserLevel(0, Facade.Instance.GetAllCrown());
           
-            var str = "levelup";
-            var d = new Dictionary<string, string>();
-            d.Add("u", Facade.Instance.GetUserInfo);
-            d.Add("l", "1");
-            PushEventButton.PushEvent(str, d);
+            var eventName = "levelup";
+            var data = new Dictionary<string, string>();
+            data.Add("u", Facade.Instance.GetUserInfo);
+            data.Add("l", "1");
+            PushEventButton.PushEvent(eventName, data);
         }
 
     }
