@@ -127,27 +127,27 @@ public sealed class GameOverPanel : MonoBehaviour
 		// the elapsed time passes progressTime.
 		node.Attacth2SelfNextNode(new ActionQueue.Node().PushAction((float dt) => {
             timeCount4ProgressSlider += dt;
-            float num = timeCount4ProgressSlider / progressTime;
-            if (num > 1f)
+            float fillFraction = timeCount4ProgressSlider / progressTime;
+            if (fillFraction > 1f)
             {
-                num = 1f;
+                fillFraction = 1f;
             }
-            float num2 = Mathf.Lerp(0f, targetProgress, num);
-            progressSlider.value = num2;
+            float shownProgress = Mathf.Lerp(0f, targetProgress, fillFraction);
+            progressSlider.value = shownProgress;
             // Past 56% the label moves to the centre, but only when the final value also passes
             // 56%, so a run ending below that never switches labels mid-fill.
-            if ((double)num2 > 0.56 && (double)targetProgress > 0.56)
+            if ((double)shownProgress > 0.56 && (double)targetProgress > 0.56)
             {
                 if (!textProgressCenter.gameObject.activeSelf)
                 {
                     textProgressCenter.gameObject.SetActive(value: true);
                     textProgress.gameObject.SetActive(value: false);
                 }
-                textProgressCenter.text = ((int)(num2 * 100f)).ToString() + "%";
+                textProgressCenter.text = ((int)(shownProgress * 100f)).ToString() + "%";
             }
-            else if ((double)num2 < 0.15)
+            else if ((double)shownProgress < 0.15)
             {
-                textProgressLeft.text = ((int)(num2 * 100f)).ToString() + "%";
+                textProgressLeft.text = ((int)(shownProgress * 100f)).ToString() + "%";
             }
             else
             {
@@ -156,11 +156,11 @@ public sealed class GameOverPanel : MonoBehaviour
                     textProgress.gameObject.SetActive(value: true);
                     textProgressLeft.gameObject.SetActive(value: false);
                 }
-                textProgress.text = ((int)(num2 * 100f)).ToString() + "%";
+                textProgress.text = ((int)(shownProgress * 100f)).ToString() + "%";
             }
             // Score counts up on the same normalised time as the slider, so both reach their final
             // values together.
-            textScore.text = ((int)((float)score * num)).ToString();
+            textScore.text = ((int)((float)score * fillFraction)).ToString();
             // Only checked on the finishing frame, so the new-best badge and its sound fire once.
             if (newBest && timeCount4ProgressSlider > progressTime)
             {
@@ -206,9 +206,9 @@ public sealed class GameOverPanel : MonoBehaviour
 		}
 		// Side buttons slide in from x = -1080 past -130, then settle back to -175.35 for a small
 		// overshoot.
-		float num3 = -175.35f;
-		float num4 = -1080f;
-		float num5 = -130f;
+		float settleX = -175.35f;
+		float offscreenX = -1080f;
+		float stopX = -130f;
 		float duration = 0.4f;
 		ActionQueue.Node node2 = new ActionQueue.Node();
 		Facade.Instance.actionQueue.PushNode(node2);
@@ -218,9 +218,9 @@ public sealed class GameOverPanel : MonoBehaviour
 		{
 			freeDiamondButton.GetComponent<Button>().interactable = true;
 			MoveAction moveAction = new MoveAction();
-			moveAction.Init(freeDiamondButton, duration, new Vector3(num4, y), new Vector3(num5, y), backward: false, null, ignoreTimeScale: false);
+			moveAction.Init(freeDiamondButton, duration, new Vector3(offscreenX, y), new Vector3(stopX, y), backward: false, null, ignoreTimeScale: false);
 			ActionQueue.Node node3 = new ActionQueue.Node().PushAction(moveAction.Update);
-			MoveAction moveAction2 = new MoveAction(freeDiamondButton, 0.2f, new Vector3(num5, y), new Vector3(num3, y), false, null, false, 0f);
+			MoveAction moveAction2 = new MoveAction(freeDiamondButton, 0.2f, new Vector3(stopX, y), new Vector3(settleX, y), false, null, false, 0f);
 			node3.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(moveAction2.Update));
 			node2.Attacth2SelfNextNodeReturnNext(node3);
 			// When the free-diamond button is shown, the remove-ads button is placed 198 units
@@ -232,9 +232,9 @@ public sealed class GameOverPanel : MonoBehaviour
 		{
 			MoveAction moveAction3 = new MoveAction();
 			// The extra 0.3 s delay staggers this button behind the free-diamond button.
-			moveAction3.Init(removePopupAdButton, duration, new Vector3(num4, y), new Vector3(num5, y), backward: false, null, ignoreTimeScale: false, 0.3f);
+			moveAction3.Init(removePopupAdButton, duration, new Vector3(offscreenX, y), new Vector3(stopX, y), backward: false, null, ignoreTimeScale: false, 0.3f);
 			ActionQueue.Node node4 = new ActionQueue.Node().PushAction(moveAction3.Update);
-			MoveAction moveAction4 = new MoveAction(removePopupAdButton, 0.2f, new Vector3(num5, y), new Vector3(num3, y), false, null, false, 0f);
+			MoveAction moveAction4 = new MoveAction(removePopupAdButton, 0.2f, new Vector3(stopX, y), new Vector3(settleX, y), false, null, false, 0f);
 			node4.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(moveAction4.Update));
 			node2.Attacth2SelfNextNodeReturnNext(node4);
 		}
@@ -252,16 +252,16 @@ public sealed class GameOverPanel : MonoBehaviour
 		transform.localPosition = gameOverPanelStartPosition - new Vector3(0f, 3000f);
 		base.gameObject.SetActive(value: true);
 		return Facade.Instance.actionQueue.PushAction((float deltaTime) => {
-            float num = 0.6f;
+            float duration = 0.6f;
             time += deltaTime;
-            if (time > num)
+            if (time > duration)
             {
                 transform.localPosition = Vector3.zero;
                 canvasGroup.alpha = 1f;
                 return true;
             }
-            canvasGroup.alpha = time / num;
-            transform.localPosition = Vector3.Lerp(gameOverPanelStartPosition, Vector3.zero, time / num);
+            canvasGroup.alpha = time / duration;
+            transform.localPosition = Vector3.Lerp(gameOverPanelStartPosition, Vector3.zero, time / duration);
             return false;
         });
 	}
@@ -365,25 +365,25 @@ public sealed class GameOverPanel : MonoBehaviour
 					GameObjectPool flyDiamondPool = Facade.Instance.GetFlyDiamondPool();
 					// Indexed relative to firstDiamond, so this assumes list is a contiguous run
 					// of slot indices.
-					int num = StageManager.rewardDiamond[list[j - firstDiamond]];
+					int reward = StageManager.rewardDiamond[list[j - firstDiamond]];
 					// Splits the reward over four flying diamonds, with the remainder on the last:
 					// 10 gives 2, 2, 2, 4.
-					int num2 = num % 4;
-					int[] array = new int[4]
+					int remainder = reward % 4;
+					int[] shares = new int[4]
 					{
-						num / 4,
-						num / 4,
-						num / 4,
-						num / 4 + num2
+						reward / 4,
+						reward / 4,
+						reward / 4,
+						reward / 4 + remainder
 					};
 					for (int k = 0; k != 4; k++)
 					{
 						GameObject ori = flyDiamondPool.AllocateDontActive();
 						ori.transform.localScale = AnimElementPanel.diamondSize[k];
 						MoveAction moveAction2 = new MoveAction();
-						Vector3 v = targetPos + diamondIcon.localPosition;
-						Vector3 targetPos2 = v + AnimElementPanel.disperseOffset[k];
-						moveAction2.Init(ori.transform, flyDiamondDisperseTime, v, targetPos2, backward: false, null, ignoreTimeScale: false);
+						Vector3 disperseFrom = targetPos + diamondIcon.localPosition;
+						Vector3 targetPos2 = disperseFrom + AnimElementPanel.disperseOffset[k];
+						moveAction2.Init(ori.transform, flyDiamondDisperseTime, disperseFrom, targetPos2, backward: false, null, ignoreTimeScale: false);
 						ActionQueue.Node targetNode3 = new ActionQueue.Node();
 						targetNode3.PushAction(moveAction2.Update);
 						node.Attacth2SelfNextNode(targetNode3);
@@ -391,7 +391,7 @@ public sealed class GameOverPanel : MonoBehaviour
 						// Flight time comes from distance over flyDiamondMoveSpeed, so each
 						// diamond keeps the same speed whatever its start point.
 						float time = Vector3.Distance(targetPos2, localPosition) / flyDiamondMoveSpeed;
-						int gotRewardCount = array[k];
+						int gotRewardCount = shares[k];
 						moveAction3.Init(ori.transform, time, targetPos2, localPosition, backward: false, delegate
                         {
                             // Each diamond credits only its own share on arrival, and the four
@@ -416,21 +416,21 @@ public sealed class GameOverPanel : MonoBehaviour
 					}
 					continue;
 				}
-				Transform transform2 = transform.Find("Diamond");
-				transform2.gameObject.SetActive(value: true);
+				Transform hintIcon = transform.Find("Diamond");
+				hintIcon.gameObject.SetActive(value: true);
 				// Unreached slots stack 140 units lower for each step past the last reached slot.
-				Vector3 vector = new Vector3(0f, -48 - (j - lastDiamond - 1) * 140);
+				Vector3 restPos = new Vector3(0f, -48 - (j - lastDiamond - 1) * 140);
 				// Rise time is the distance divided by 500 units per second.
-				float time2 = (vector.y - startPos.y) / 500f;
+				float riseTime = (restPos.y - startPos.y) / 500f;
 				MoveAction moveAction5 = new MoveAction();
-				moveAction5.Init(transform, time2, startPos, vector, backward: false, null);
+				moveAction5.Init(transform, riseTime, startPos, restPos, backward: false, null);
 				finalRewardDiamondHint[j].alpha = 1f;
 				ActionQueue.Node node3 = new ActionQueue.Node().PushAction(moveAction5.Update);
 				targetNode2.Attacth2SelfNextNode(node3);
 				targetNode2 = node3;
 				MoveAction moveAction6 = new MoveAction();
-				moveAction6.Init(transform, time2, vector, startPos, backward: true, null, ignoreTimeScale: false, 0.5f);
-				fewDiamondDatas.Add(new ActionQueue.Node().PushAction(moveAction6.Update).PushAction(new CanvasGroupAlphaAction(finalRewardDiamondHint[j], diamondRewardHideGradient, time2, 0.5f).Update));
+				moveAction6.Init(transform, riseTime, restPos, startPos, backward: true, null, ignoreTimeScale: false, 0.5f);
+				fewDiamondDatas.Add(new ActionQueue.Node().PushAction(moveAction6.Update).PushAction(new CanvasGroupAlphaAction(finalRewardDiamondHint[j], diamondRewardHideGradient, riseTime, 0.5f).Update));
 			}
 		}
 		// Hide animations for the unreached hints are queued after everything else, so they drop
@@ -472,8 +472,8 @@ public sealed class GameOverPanel : MonoBehaviour
 		{
             // The large time push is passed to the action queue before the restart.
             Facade.Instance.actionQueue.PushTime(10000f);
-            bool flag = Facade.Instance.TryRestartStage();
-            PushEventButton.PushEvent("207_P_" + Facade.Instance.NowStageID, flag ? "1" : "0", string.Empty, PushEventButton.PushEventType.Play.ToString());
+            bool restarted = Facade.Instance.TryRestartStage();
+            PushEventButton.PushEvent("207_P_" + Facade.Instance.NowStageID, restarted ? "1" : "0", string.Empty, PushEventButton.PushEventType.Play.ToString());
         });
 		freeDiamondButton.GetComponent<Button>().onClick.AddListener(delegate
 		{
