@@ -136,7 +136,7 @@ public sealed class GameOverPanel : MonoBehaviour
             progressSlider.value = shownProgress;
             // Past 56% the label moves to the centre, but only when the final value also passes
             // 56%, so a run ending below that never switches labels mid-fill.
-            if ((double)shownProgress > 0.56 && (double)targetProgress > 0.56)
+            if (shownProgress > 0.56 && targetProgress > 0.56)
             {
                 if (!textProgressCenter.gameObject.activeSelf)
                 {
@@ -145,7 +145,7 @@ public sealed class GameOverPanel : MonoBehaviour
                 }
                 textProgressCenter.text = ((int)(shownProgress * 100f)).ToString() + "%";
             }
-            else if ((double)shownProgress < 0.15)
+            else if (shownProgress < 0.15)
             {
                 textProgressLeft.text = ((int)(shownProgress * 100f)).ToString() + "%";
             }
@@ -160,7 +160,7 @@ public sealed class GameOverPanel : MonoBehaviour
             }
             // Score counts up on the same normalised time as the slider, so both reach their final
             // values together.
-            textScore.text = ((int)((float)score * fillFraction)).ToString();
+            textScore.text = ((int)(score * fillFraction)).ToString();
             // Only checked on the finishing frame, so the new-best badge and its sound fire once.
             if (newBest && timeCount4ProgressSlider > progressTime)
             {
@@ -192,7 +192,7 @@ public sealed class GameOverPanel : MonoBehaviour
 			nextStageButtonGO.SetActive(value: false);
 			bShowDoublePanel = true;
 		}
-		else if ((double)progress == 1.0 && m_NextStageID != -1)
+		else if (progress == 1.0 && m_NextStageID != -1)
 		{
 			doubleRewardButtonGO.SetActive(value: false);
 			restartButtonGO.SetActive(value: false);
@@ -283,15 +283,15 @@ public sealed class GameOverPanel : MonoBehaviour
 			for (int i = 0; i != crown; i++)
 			{
 				ScaleAction scaleAction = new ScaleAction();
-				scaleAction.Init(crownAnimTime, crownAnimCurve, crownAnimCurve, null, crownImage[i].transform, crownAnimTime * (float)i);
+				scaleAction.Init(crownAnimTime, crownAnimCurve, crownAnimCurve, null, crownImage[i].transform, crownAnimTime * i);
 				ActionQueue.Node node = new ActionQueue.Node().PushAction((float dt) => {
 					Facade.Instance.PlaySound("Ending-Crown");
 					return true;
 				});
-				ActionQueue.Node node2 = new ActionQueue.Node().PushAction(new DelayAction(crownAnimTime * (float)i).Update);
+				ActionQueue.Node node2 = new ActionQueue.Node().PushAction(new DelayAction(crownAnimTime * i).Update);
 				node2.Attacth2SelfNextNode(node);
 				targetNode.Attacth2SelfNextNode(node2);
-				targetNode.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(new ImageColorAction(crownImage[i], crownShowGradient, crownAnimTime, crownAnimTime * (float)i).Update));
+				targetNode.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(new ImageColorAction(crownImage[i], crownShowGradient, crownAnimTime, crownAnimTime * i).Update));
 				targetNode.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(scaleAction.Update));
 			}
 			// Three crowns counts as a perfect run: the celebration waits for all three pops plus
