@@ -273,8 +273,7 @@ public sealed class GameOverPanel : MonoBehaviour
 	/// </summary>
 	private void PlayCrownAnimAndShowGotCrown(int crown, ActionQueue.Node targetNode)
 	{
-		Image[] array = crownImage;
-		foreach (Image image in array)
+		foreach (Image image in crownImage)
 		{
 			image.gameObject.SetActive(value: false);
 		}
