@@ -295,9 +295,9 @@ public sealed class GameOverPanel : MonoBehaviour
 			}
 			// Three crowns counts as a perfect run: the celebration waits for all three pops plus
 			// 0.55 s, and 2 s is added to the main queue so later steps wait for it.
-			if (crown == 3)
+			if (crown == Stage.crownMaxNum)
 			{
-				ActionQueue.Node node3 = new ActionQueue.Node().PushAction(new DelayAction(crownAnimTime * 3f + 0.55f).Update);
+				ActionQueue.Node node3 = new ActionQueue.Node().PushAction(new DelayAction(crownAnimTime * Stage.crownMaxNum + 0.55f).Update);
 				ActionQueue.Node node4 = new ActionQueue.Node().PushAction((float dt) => {
                     Facade.Instance.PlaySound("HigherScore");
                     Facade.Instance.PlayFlower();
