@@ -548,8 +548,8 @@ public class StageMenuPanel : MonoBehaviour {
 			//绑定打开按钮
 			stage.transform.Find("UnLockPanel/PlayButton").GetComponent<Button>().onClick.AddListener(()=>
 				{
-				bool f = Facade.Instance.OnMenuSceneClickPlay(stage.id , true);
-					PushEventButton.PushEvent("201_P_"+stage.id, f ? "1":"0", "000","Play");
+				bool played = Facade.Instance.OnMenuSceneClickPlay(stage.id , true);
+					PushEventButton.PushEvent("201_P_"+stage.id, played ? "1":"0", "000","Play");
 				}
 			);
 			//新手引导时的位置调整
