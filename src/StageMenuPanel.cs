@@ -264,11 +264,11 @@ public class StageMenuPanel : MonoBehaviour {
 	public void Initialize(PlayerData playerData , StageConfig stageConfig)
 	{
 		//生成商店界面
-		storePanel = (StorePanel)Instantiate(Facade.Instance.ResourcesLoad<StorePanel>("pfb_StorePanelRoot"));
+		storePanel = Instantiate(Facade.Instance.ResourcesLoad<StorePanel>("pfb_StorePanelRoot"));
 		// The store, home and settings panels are created once and kept alive across scene loads.
 		DontDestroyOnLoad(storePanel.gameObject);
 		//生成主页面
-		homePanel = (GameObject)Instantiate(Facade.Instance.ResourcesLoad<GameObject>("pfb_HomePanel"));
+		homePanel = Instantiate(Facade.Instance.ResourcesLoad<GameObject>("pfb_HomePanel"));
 		//绑定UI元素
 		LastMusic = homePanel.transform.Find("Root/StageList/Viewport/AllChanggedUI/LastMusicText").GetComponent<Text>();
 		playButton = LastMusic.transform.parent.Find("Play").GetComponent<Button>();
@@ -278,7 +278,7 @@ public class StageMenuPanel : MonoBehaviour {
 		//不销毁
 		DontDestroyOnLoad(homePanel);
 		//生成设置界面
-		settingPanel = (GameObject)Instantiate(Facade.Instance.ResourcesLoad<GameObject>("pfb_SettingPanel"));
+		settingPanel = Instantiate(Facade.Instance.ResourcesLoad<GameObject>("pfb_SettingPanel"));
 		DontDestroyOnLoad(settingPanel);
 		// This uses the stageConfig parameter, which is indexed by the player's last played stage
 		// id. The field is assigned a few lines later.
@@ -302,9 +302,9 @@ public class StageMenuPanel : MonoBehaviour {
 		// stageCount starts at 1 and is incremented once per stage. It therefore reads 4 right
 		// after the third stage has been laid out.
 		int stageCount = 1;//用于计数
-		Transform rewardButton = (Transform)Instantiate(Facade.Instance.ResourcesLoad<Transform>("pfb_RewardFreeDiamonds"),stageButtonParentNode);
+		Transform rewardButton = Instantiate(Facade.Instance.ResourcesLoad<Transform>("pfb_RewardFreeDiamonds"),stageButtonParentNode);
 		rewardButton.localPosition = new Vector3(512,displayGuide ? -1710:-919.87f,0);
-		GameObject morepfb = (GameObject)Instantiate(Facade.Instance.ResourcesLoad<GameObject>("MoreSongs"),stageButtonParentNode);
+		GameObject morepfb = Instantiate(Facade.Instance.ResourcesLoad<GameObject>("MoreSongs"),stageButtonParentNode);
 		// MoreSongs is placed below the list by stage count alone, not by the grouped layout. For
 		// example, 10 stages put it at y = -1210 - 2700 = -3910.
 		morepfb.transform.localPosition = new Vector3(512,-1210-270*stageConfig.stageList.Count,0);
