@@ -44,7 +44,7 @@ public class AnimElementPanel : MonoBehaviour {
         // Splits the count over four icons with the remainder on the last: 20 gives 5,5,5,5; 7
         // gives 1,1,1,4; 3 gives 0,0,0,3.
         int remainder = diamondCount % 4;
-        int[] rewardCountArray = new int[4] { (int)diamondCount / 4, (int)diamondCount / 4, (int)diamondCount / 4, (int)diamondCount/4 + remainder };
+        int[] rewardCountArray = new int[4] { diamondCount / 4, diamondCount / 4, diamondCount / 4, diamondCount/4 + remainder };
 
         var retNode = new ActionQueue.Node();
 
@@ -97,7 +97,7 @@ public class AnimElementPanel : MonoBehaviour {
     public ActionQueue.Node GetFlyReviveNode(Vector3 targetPos, Vector3 startPos, int diamondCount, Transform targetTransf)
     {
         int remainder = diamondCount % 4;
-        int[] rewardCountArray = new int[4] { (int)diamondCount / 4, (int)diamondCount / 4, (int)diamondCount / 4, (int)diamondCount / 4 + remainder };
+        int[] rewardCountArray = new int[4] { diamondCount / 4, diamondCount / 4, diamondCount / 4, diamondCount / 4 + remainder };
 
         var retNode = new ActionQueue.Node();
 
@@ -141,7 +141,7 @@ public class AnimElementPanel : MonoBehaviour {
     public ActionQueue.Node GetFlyEnergyNode(Vector3 targetPos, Vector3 startPos, int diamondCount, Transform targetTransf)
     {
         int remainder = diamondCount % 4;
-        int[] rewardCountArray = new int[4] { (int)diamondCount / 4, (int)diamondCount / 4, (int)diamondCount / 4, (int)diamondCount / 4 + remainder };
+        int[] rewardCountArray = new int[4] { diamondCount / 4, diamondCount / 4, diamondCount / 4, diamondCount / 4 + remainder };
 
         var retNode = new ActionQueue.Node();
 
