@@ -103,13 +103,13 @@ public class AnimElementPanel : MonoBehaviour {
 
         for (int i = 0; i != 4; i++)
         {
-            var flyDiamond = flyRevivePool.AllocateDontActive();
-            flyDiamond.transform.localScale = diamondSize[i];
+            var flyRevive = flyRevivePool.AllocateDontActive();
+            flyRevive.transform.localScale = diamondSize[i];
 
             var disperse = new MoveAction();
             var disperse_s = startPos;
             var disperse_e = startPos + disperseOffset[i];
-            disperse.Init(flyDiamond.transform, flyDiamondDisperseTime, disperse_s, disperse_e, useLocalPosition: false);
+            disperse.Init(flyRevive.transform, flyDiamondDisperseTime, disperse_s, disperse_e, useLocalPosition: false);
             var disperseNode = new ActionQueue.Node();
             disperseNode.PushAction(disperse.Update);
             retNode.Attacth2SelfNextNode(disperseNode);
@@ -117,10 +117,10 @@ public class AnimElementPanel : MonoBehaviour {
             var flyAction = new MoveAction();
             var t = Vector3.Distance(disperse_e, targetPos) / flyDiamondMoveSpeed;
             int gotRewardCount = rewardCountArray[i];
-            flyAction.Init(flyDiamond.transform, t, disperse_e, targetPos, useLocalPosition: false, onFinished: () =>
+            flyAction.Init(flyRevive.transform, t, disperse_e, targetPos, useLocalPosition: false, onFinished: () =>
             {
                 Facade.Instance.ReviveUP(gotRewardCount);
-                flyRevivePool.Recycle(flyDiamond);
+                flyRevivePool.Recycle(flyRevive);
                 Facade.Instance.PlaySound("ManyDiamond");
             }, delay: flyMove2PlayerItemDelay[i] * 0.2f);
             var flyNode = new ActionQueue.Node();
@@ -147,13 +147,13 @@ public class AnimElementPanel : MonoBehaviour {
 
         for (int i = 0; i != 4; i++)
         {
-            var flyDiamond = flyHeartPool.AllocateDontActive();
-            flyDiamond.transform.localScale = diamondSize[i];
+            var flyHeart = flyHeartPool.AllocateDontActive();
+            flyHeart.transform.localScale = diamondSize[i];
 
             var disperse = new MoveAction();
             var disperse_s = startPos;
             var disperse_e = startPos + disperseOffset[i];
-            disperse.Init(flyDiamond.transform, flyDiamondDisperseTime, disperse_s, disperse_e, useLocalPosition: false);
+            disperse.Init(flyHeart.transform, flyDiamondDisperseTime, disperse_s, disperse_e, useLocalPosition: false);
             var disperseNode = new ActionQueue.Node();
             disperseNode.PushAction(disperse.Update);
             retNode.Attacth2SelfNextNode(disperseNode);
@@ -161,10 +161,10 @@ public class AnimElementPanel : MonoBehaviour {
             var flyAction = new MoveAction();
             var t = Vector3.Distance(disperse_e, targetPos) / flyDiamondMoveSpeed;
             int gotRewardCount = rewardCountArray[i];
-            flyAction.Init(flyDiamond.transform, t, disperse_e, targetPos, useLocalPosition: false, onFinished: () =>
+            flyAction.Init(flyHeart.transform, t, disperse_e, targetPos, useLocalPosition: false, onFinished: () =>
             {
                 Facade.Instance.EnergyUP(gotRewardCount);
-                flyHeartPool.Recycle(flyDiamond);
+                flyHeartPool.Recycle(flyHeart);
                 Facade.Instance.PlaySound("ManyDiamond");
             }, delay: flyMove2PlayerItemDelay[i] * 0.2f);
             var flyNode = new ActionQueue.Node();
