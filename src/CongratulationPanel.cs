@@ -20,8 +20,7 @@ public class CongratulationPanel : MonoBehaviour
         congratulationText = transform.Find("CongratulationText").GetComponent<Text>();
         icon = transform.Find("GetIconSmall").GetComponent<Image>();
         GetNum = transform.Find("GetNum").GetComponent<Text>();
-        var closeBtton = transform.Find("Button").GetComponent<Button>();
-        closeBtton.onClick.AddListener(close);
+        transform.Find("Button").GetComponent<Button>().onClick.AddListener(close);
 
     }
 
