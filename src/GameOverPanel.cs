@@ -248,20 +248,20 @@ public sealed class GameOverPanel : MonoBehaviour
 	{
 		float time = 0f;
 		Vector3 gameOverPanelStartPosition = new Vector3(0f, -500f);
-		Transform transform = canvasGroup.transform;
-		transform.localPosition = gameOverPanelStartPosition - new Vector3(0f, 3000f);
+		Transform panelTransform = canvasGroup.transform;
+		panelTransform.localPosition = gameOverPanelStartPosition - new Vector3(0f, 3000f);
 		base.gameObject.SetActive(value: true);
 		return Facade.Instance.actionQueue.PushAction((float deltaTime) => {
             float duration = 0.6f;
             time += deltaTime;
             if (time > duration)
             {
-                transform.localPosition = Vector3.zero;
+                panelTransform.localPosition = Vector3.zero;
                 canvasGroup.alpha = 1f;
                 return true;
             }
             canvasGroup.alpha = time / duration;
-            transform.localPosition = Vector3.Lerp(gameOverPanelStartPosition, Vector3.zero, time / duration);
+            panelTransform.localPosition = Vector3.Lerp(gameOverPanelStartPosition, Vector3.zero, time / duration);
             return false;
         });
 	}
@@ -347,20 +347,20 @@ public sealed class GameOverPanel : MonoBehaviour
 
 			if (firstDiamond != -1)
 			{
-				Transform transform = finalRewardDiamondHint[j].transform;
+				Transform hintTransform = finalRewardDiamondHint[j].transform;
 				if (lastDiamond == -1 || lastDiamond == j)
 				{
-					Transform diamondIcon = transform.Find("Diamond");
+					Transform diamondIcon = hintTransform.Find("Diamond");
 					diamondIcon.gameObject.SetActive(value: true);
 					MoveAction moveAction = new MoveAction();
-					moveAction.Init(transform, rewardDimaondHintMoveTime, startPos, targetPos, backward: false, delegate
+					moveAction.Init(hintTransform, rewardDimaondHintMoveTime, startPos, targetPos, backward: false, delegate
 					{
                         diamondIcon.gameObject.SetActive(value: false);
 					});
 					CanvasGroupAlphaAction canvasGroupAlphaAction = new CanvasGroupAlphaAction(finalRewardDiamondHint[j], diamondRewardShowGradient, rewardDimaondHintMoveTime, 0f);
 					ActionQueue.Node node = new ActionQueue.Node().PushAction(moveAction.Update).PushAction(canvasGroupAlphaAction.Update);
 					targetNode2.Attacth2SelfNextNode(node);
-					Vector3 localPosition = canvasGroup.transform.Find("flyDiamondTarget").localPosition;
+					Vector3 flyTargetPos = canvasGroup.transform.Find("flyDiamondTarget").localPosition;
 					GameObjectPool flyDiamondPool = Facade.Instance.GetFlyDiamondPool();
 					// Indexed relative to firstDiamond, so this assumes list is a contiguous run
 					// of slot indices.
@@ -389,9 +389,9 @@ public sealed class GameOverPanel : MonoBehaviour
 						MoveAction moveAction3 = new MoveAction();
 						// Flight time comes from distance over flyDiamondMoveSpeed, so each
 						// diamond keeps the same speed whatever its start point.
-						float time = Vector3.Distance(targetPos2, localPosition) / flyDiamondMoveSpeed;
+						float time = Vector3.Distance(targetPos2, flyTargetPos) / flyDiamondMoveSpeed;
 						int gotRewardCount = shares[k];
-						moveAction3.Init(ori.transform, time, targetPos2, localPosition, backward: false, delegate
+						moveAction3.Init(ori.transform, time, targetPos2, flyTargetPos, backward: false, delegate
                         {
                             // Each diamond credits only its own share on arrival, and the four
                             // shares add up to the full reward.
@@ -406,7 +406,7 @@ public sealed class GameOverPanel : MonoBehaviour
 						scaleAction.Init(0.15f, diamondAnimCurve, diamondAnimCurve, null, Facade.Instance.PlayerItemPanelDiamondImageTransf);
 						node2.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(scaleAction.Update));
 						MoveAction moveAction4 = new MoveAction();
-						moveAction4.Init(transform, 0.5f, targetPos, targetPos + new Vector3(-1000f, 0f), backward: true, null, ignoreTimeScale: false, 0.4f);
+						moveAction4.Init(hintTransform, 0.5f, targetPos, targetPos + new Vector3(-1000f, 0f), backward: true, null, ignoreTimeScale: false, 0.4f);
 						CanvasGroupAlphaAction canvasGroupAlphaAction2 = new CanvasGroupAlphaAction(finalRewardDiamondHint[j], diamondRewardHideGradient, 0.5f, 0.4f);
 						targetNode3.Attacth2SelfNextNode(new ActionQueue.Node().PushAction(moveAction4.Update).PushAction(canvasGroupAlphaAction2.Update));
 						// Chains the next step after this diamond's disperse, so later slots wait
@@ -415,20 +415,20 @@ public sealed class GameOverPanel : MonoBehaviour
 					}
 					continue;
 				}
-				Transform hintIcon = transform.Find("Diamond");
+				Transform hintIcon = hintTransform.Find("Diamond");
 				hintIcon.gameObject.SetActive(value: true);
 				// Unreached slots stack 140 units lower for each step past the last reached slot.
 				Vector3 restPos = new Vector3(0f, -48 - (j - lastDiamond - 1) * 140);
 				// Rise time is the distance divided by 500 units per second.
 				float riseTime = (restPos.y - startPos.y) / 500f;
 				MoveAction moveAction5 = new MoveAction();
-				moveAction5.Init(transform, riseTime, startPos, restPos, backward: false, null);
+				moveAction5.Init(hintTransform, riseTime, startPos, restPos, backward: false, null);
 				finalRewardDiamondHint[j].alpha = 1f;
 				ActionQueue.Node node3 = new ActionQueue.Node().PushAction(moveAction5.Update);
 				targetNode2.Attacth2SelfNextNode(node3);
 				targetNode2 = node3;
 				MoveAction moveAction6 = new MoveAction();
-				moveAction6.Init(transform, riseTime, restPos, startPos, backward: true, null, ignoreTimeScale: false, 0.5f);
+				moveAction6.Init(hintTransform, riseTime, restPos, startPos, backward: true, null, ignoreTimeScale: false, 0.5f);
 				fewDiamondDatas.Add(new ActionQueue.Node().PushAction(moveAction6.Update).PushAction(new CanvasGroupAlphaAction(finalRewardDiamondHint[j], diamondRewardHideGradient, riseTime, 0.5f).Update));
 			}
 		}
