@@ -44,7 +44,7 @@ public class AnimElementPanel : MonoBehaviour {
         // Splits the count over four icons with the remainder on the last: 20 gives 5,5,5,5; 7
         // gives 1,1,1,4; 3 gives 0,0,0,3.
         int remainder = diamondCount % 4;
-        int[] rewardCountArray = new int[4] { (int)diamondCount / 4, (int)diamondCount / 4, (int)diamondCount / 4, (int)diamondCount/4 + remainder };
+        int[] rewardCountArray = new int[4] { diamondCount / 4, diamondCount / 4, diamondCount / 4, diamondCount/4 + remainder };
 
         var retNode = new ActionQueue.Node();
 
@@ -97,19 +97,19 @@ public class AnimElementPanel : MonoBehaviour {
     public ActionQueue.Node GetFlyReviveNode(Vector3 targetPos, Vector3 startPos, int diamondCount, Transform targetTransf)
     {
         int remainder = diamondCount % 4;
-        int[] rewardCountArray = new int[4] { (int)diamondCount / 4, (int)diamondCount / 4, (int)diamondCount / 4, (int)diamondCount / 4 + remainder };
+        int[] rewardCountArray = new int[4] { diamondCount / 4, diamondCount / 4, diamondCount / 4, diamondCount / 4 + remainder };
 
         var retNode = new ActionQueue.Node();
 
         for (int i = 0; i != 4; i++)
         {
-            var flyDiamond = flyRevivePool.AllocateDontActive();
-            flyDiamond.transform.localScale = diamondSize[i];
+            var flyRevive = flyRevivePool.AllocateDontActive();
+            flyRevive.transform.localScale = diamondSize[i];
 
             var disperse = new MoveAction();
             var disperse_s = startPos;
             var disperse_e = startPos + disperseOffset[i];
-            disperse.Init(flyDiamond.transform, flyDiamondDisperseTime, disperse_s, disperse_e, useLocalPosition: false);
+            disperse.Init(flyRevive.transform, flyDiamondDisperseTime, disperse_s, disperse_e, useLocalPosition: false);
             var disperseNode = new ActionQueue.Node();
             disperseNode.PushAction(disperse.Update);
             retNode.Attacth2SelfNextNode(disperseNode);
@@ -117,10 +117,10 @@ public class AnimElementPanel : MonoBehaviour {
             var flyAction = new MoveAction();
             var t = Vector3.Distance(disperse_e, targetPos) / flyDiamondMoveSpeed;
             int gotRewardCount = rewardCountArray[i];
-            flyAction.Init(flyDiamond.transform, t, disperse_e, targetPos, useLocalPosition: false, onFinished: () =>
+            flyAction.Init(flyRevive.transform, t, disperse_e, targetPos, useLocalPosition: false, onFinished: () =>
             {
                 Facade.Instance.ReviveUP(gotRewardCount);
-                flyRevivePool.Recycle(flyDiamond);
+                flyRevivePool.Recycle(flyRevive);
                 Facade.Instance.PlaySound("ManyDiamond");
             }, delay: flyMove2PlayerItemDelay[i] * 0.2f);
             var flyNode = new ActionQueue.Node();
@@ -141,19 +141,19 @@ public class AnimElementPanel : MonoBehaviour {
     public ActionQueue.Node GetFlyEnergyNode(Vector3 targetPos, Vector3 startPos, int diamondCount, Transform targetTransf)
     {
         int remainder = diamondCount % 4;
-        int[] rewardCountArray = new int[4] { (int)diamondCount / 4, (int)diamondCount / 4, (int)diamondCount / 4, (int)diamondCount / 4 + remainder };
+        int[] rewardCountArray = new int[4] { diamondCount / 4, diamondCount / 4, diamondCount / 4, diamondCount / 4 + remainder };
 
         var retNode = new ActionQueue.Node();
 
         for (int i = 0; i != 4; i++)
         {
-            var flyDiamond = flyHeartPool.AllocateDontActive();
-            flyDiamond.transform.localScale = diamondSize[i];
+            var flyHeart = flyHeartPool.AllocateDontActive();
+            flyHeart.transform.localScale = diamondSize[i];
 
             var disperse = new MoveAction();
             var disperse_s = startPos;
             var disperse_e = startPos + disperseOffset[i];
-            disperse.Init(flyDiamond.transform, flyDiamondDisperseTime, disperse_s, disperse_e, useLocalPosition: false);
+            disperse.Init(flyHeart.transform, flyDiamondDisperseTime, disperse_s, disperse_e, useLocalPosition: false);
             var disperseNode = new ActionQueue.Node();
             disperseNode.PushAction(disperse.Update);
             retNode.Attacth2SelfNextNode(disperseNode);
@@ -161,10 +161,10 @@ public class AnimElementPanel : MonoBehaviour {
             var flyAction = new MoveAction();
             var t = Vector3.Distance(disperse_e, targetPos) / flyDiamondMoveSpeed;
             int gotRewardCount = rewardCountArray[i];
-            flyAction.Init(flyDiamond.transform, t, disperse_e, targetPos, useLocalPosition: false, onFinished: () =>
+            flyAction.Init(flyHeart.transform, t, disperse_e, targetPos, useLocalPosition: false, onFinished: () =>
             {
                 Facade.Instance.EnergyUP(gotRewardCount);
-                flyHeartPool.Recycle(flyDiamond);
+                flyHeartPool.Recycle(flyHeart);
                 Facade.Instance.PlaySound("ManyDiamond");
             }, delay: flyMove2PlayerItemDelay[i] * 0.2f);
             var flyNode = new ActionQueue.Node();
