@@ -154,8 +154,8 @@ public class PlayerItemPanel : MonoBehaviour {
         {
             energyMonoTimer.Stop();
             energyText.gameObject.SetActive(true);
-            var l = energyText.transform.localPosition.x;
-            energyText.transform.localPosition = new Vector3(l, 0, 0);
+            var textX = energyText.transform.localPosition.x;
+            energyText.transform.localPosition = new Vector3(textX, 0, 0);
             energyUnlimitedIcon.SetActive(false);
             timeCount4EnergyCanvas.SetActive(false);
         };
@@ -313,13 +313,13 @@ public class PlayerItemPanel : MonoBehaviour {
     /// </summary>
     public bool CloseTimeCount4Energy()
     {
-        var v = timeCount4EnergyCanvas.activeSelf;
-        if (v)
+        var wasShowing = timeCount4EnergyCanvas.activeSelf;
+        if (wasShowing)
         {
             timeCount4EnergyCanvas.SetActive(false);
         }
 
-        return v;
+        return wasShowing;
     }
     /// <summary>
     /// Moves the text back to y 0, but only if the countdown was showing.
