@@ -231,9 +231,9 @@ public class BuyPlayerItemManger : MonoBehaviour
 
         //埋点
         string PushTarget = "Show_204";
-        Dictionary<string, string> dic = new Dictionary<string, string>();
-        dic.Add("p", "2");
-        PushEventButton.PushEvent(PushTarget, dic);
+        Dictionary<string, string> eventParams = new Dictionary<string, string>();
+        eventParams.Add("p", "2");
+        PushEventButton.PushEvent(PushTarget, eventParams);
 
         m_Closed = false;
         // Turning the toggle on after m_Closed is cleared selects the revive tab in the toggle
@@ -257,9 +257,9 @@ public class BuyPlayerItemManger : MonoBehaviour
 
         //埋点
         string PushTarget = "Show_204";
-        Dictionary<string, string> dic = new Dictionary<string, string>();
-        dic.Add("p", "0");
-        PushEventButton.PushEvent(PushTarget, dic);
+        Dictionary<string, string> eventParams = new Dictionary<string, string>();
+        eventParams.Add("p", "0");
+        PushEventButton.PushEvent(PushTarget, eventParams);
 
         m_Closed = false;
         m_EnergyToggle.isOn = (true);
@@ -279,9 +279,9 @@ public class BuyPlayerItemManger : MonoBehaviour
 
         //埋点
         string PushTarget = "Show_204";
-        Dictionary<string, string> dic = new Dictionary<string, string>();
-        dic.Add("p", "1");
-        PushEventButton.PushEvent(PushTarget, dic);
+        Dictionary<string, string> eventParams = new Dictionary<string, string>();
+        eventParams.Add("p", "1");
+        PushEventButton.PushEvent(PushTarget, eventParams);
 
         m_Closed = false;
         m_DiamondToggle.isOn = (true);
