@@ -23,9 +23,9 @@ public class SettingManager : MonoBehaviour
         bool isOn = true;
         // GameObject.Find only finds active objects, so Chooses must be active when Start runs.
         chooses = GameObject.Find("Chooses");
-        foreach (var v in buttons)
+        foreach (var button in buttons)
         {
-            v.GetComponent<Button>().onClick.AddListener(ShowInfomations);
+            button.GetComponent<Button>().onClick.AddListener(ShowInfomations);
         }
         // In each control, child 2 is the icon and child 1 is the on/off marker; both are set to
         // match the saved setting.
