@@ -12,9 +12,9 @@ public class BreatheAnim : MonoBehaviour {
         sr=GetComponent<SpriteRenderer>();
     }
 	void Update () {
-        var v = Mathf.Sin(Time.time * speed);
-        var scale=Mathf.Lerp(minSize,maxSize,v*0.5f+0.5f);
-        sr.color = colorCurve.Evaluate(v>0?0:-v);
+        var wave = Mathf.Sin(Time.time * speed);
+        var scale=Mathf.Lerp(minSize,maxSize,wave*0.5f+0.5f);
+        sr.color = colorCurve.Evaluate(wave>0?0:-wave);
 		transform.localScale=new Vector3(scale,scale,1.0f);
 	}
 }
