@@ -5,9 +5,9 @@ public class UIRectLayout : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
-        bool d = false;
-        string iphoneX = SystemInfo.deviceModel;
-        if (d)
+        bool growRect = false;
+        string deviceModel = SystemInfo.deviceModel;
+        if (growRect)
         {
             // Grows the rect by offset at bottom and top, e.g. 132 adds 264 to its height.
             RectTransform rt = transform as RectTransform;
