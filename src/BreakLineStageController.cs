@@ -211,7 +211,7 @@ public class BreakLineStageController : StageController
                         missPlayEnd = false;
                         waitMissHintAnim = true;
                         BeatPoint currentBeatPoint = beatPointList[beatPointIndex];
-                        TextMesh tex = Facade.Instance.ShowLineStageMissHint(new Vector3(xOffset - l_r * pathLenX, ((BeatPoint)currentBeatPoint).transform.position.y - 0.1876F)).textMesh;
+                        TextMesh tex = Facade.Instance.ShowLineStageMissHint(new Vector3(xOffset - l_r * pathLenX, currentBeatPoint.transform.position.y - 0.1876F)).textMesh;
                         Facade.Instance.UpdateStageCombo(0);
                         int colorIndex = 0;
                         float timeCount4Anim = 0f;
@@ -365,7 +365,7 @@ public class BreakLineStageController : StageController
             BeatPoint currentBeatPoint = beatPointList[beatPointIndex];
             missPlayEnd = false;
             waitMissHintAnim = true;
-            TextMesh tex = Facade.Instance.ShowLineStageMissHint(new Vector3(xOffset - l_r * pathLenX, ((BeatPoint)currentBeatPoint).transform.position.y - 0.1876F)).textMesh;
+            TextMesh tex = Facade.Instance.ShowLineStageMissHint(new Vector3(xOffset - l_r * pathLenX, currentBeatPoint.transform.position.y - 0.1876F)).textMesh;
             Facade.Instance.UpdateStageCombo(0);
             int colorIndex = 0;
             float timeCount4Anim = 0f;
