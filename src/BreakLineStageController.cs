@@ -219,7 +219,7 @@ public class BreakLineStageController : StageController
                         // each. That is three blinks over about 1.05 s, ending on the original
                         // colour.
                         Color[]colors = new Color[]{ currentBeatPoint.sr.color, new Color(0f, 0f, 0f, 0f), currentBeatPoint.sr.color, new Color(0f, 0f, 0f, 0f), currentBeatPoint.sr.color, new Color(0f, 0f, 0f, 0f), currentBeatPoint.sr.color };
-                        Color[] colors2 = new Color[] { tex.color, new Color(0f, 0f, 0f, 0f), tex.color, new Color(0f, 0f, 0f, 0f), tex.color, new Color(0f, 0f, 0f, 0f), tex.color };
+                        Color[] hintColors = new Color[] { tex.color, new Color(0f, 0f, 0f, 0f), tex.color, new Color(0f, 0f, 0f, 0f), tex.color, new Color(0f, 0f, 0f, 0f), tex.color };
                         int colorLen = colors.Length;
                         float interval = 0.15f;
                         //停止穿越动画
@@ -238,14 +238,14 @@ public class BreakLineStageController : StageController
                             if (colorIndex >= colorLen)
                             {
                                 currentBeatPoint.sr.color = colors[colorLen - 1];
-                                tex.color = colors2[colorLen - 1];
+                                tex.color = hintColors[colorLen - 1];
                                 // Once missPlayEnd is set, UpdateStage reports the stage as
                                 // failed.
                                 missPlayEnd = true;
                                 return true;
                             }
                             currentBeatPoint.sr.color = colors[colorIndex];
-                            tex.color = colors2[colorIndex];
+                            tex.color = hintColors[colorIndex];
                             return false;
                         });
                         return false;
@@ -370,7 +370,7 @@ public class BreakLineStageController : StageController
             int colorIndex = 0;
             float timeCount4Anim = 0f;
             Color[] colors = new Color[] { currentBeatPoint.sr.color, new Color(0f, 0f, 0f, 0f), currentBeatPoint.sr.color, new Color(0f, 0f, 0f, 0f), currentBeatPoint.sr.color, new Color(0f, 0f, 0f, 0f), currentBeatPoint.sr.color };
-            Color[] colors2 = new Color[] { tex.color, new Color(0f, 0f, 0f, 0f), tex.color, new Color(0f, 0f, 0f, 0f),tex.color, new Color(0f, 0f, 0f, 0f), tex.color };
+            Color[] hintColors = new Color[] { tex.color, new Color(0f, 0f, 0f, 0f), tex.color, new Color(0f, 0f, 0f, 0f),tex.color, new Color(0f, 0f, 0f, 0f), tex.color };
             int colorLen = colors.Length;
             float interval = 0.15f;
             //停止穿越动画
@@ -388,12 +388,12 @@ public class BreakLineStageController : StageController
                 if (colorIndex >= colorLen)
                 {
                     currentBeatPoint.sr.color = colors[colorLen - 1];
-                    tex.color = colors2[colorLen - 1];
+                    tex.color = hintColors[colorLen - 1];
                     missPlayEnd = true;
                     return true;
                 }
                 currentBeatPoint.sr.color = colors[colorIndex];
-                tex.color = colors2[colorIndex];
+                tex.color = hintColors[colorIndex];
                 return false;
             });
             return false;
