@@ -321,7 +321,7 @@ public class BreakLineStageController : StageController
             cp.x = Mathf.Lerp(cameraStartTranisionX, position.x, timeCount4Transition);
             cp.y = position.y;
             cameraTransf.position = cp;
-            if (timeCount4Transition > 2f)
+            if (timeCount4Transition > delayEndAnimTime)
             {
                 endAnimIsPlaying = true;
                 stageManager.PlayEndAnim(position);
