@@ -398,18 +398,18 @@ public class StageManager : MonoBehaviour
     {
         get
         {
-            int revivePointMaximumControllerIndex = -1;
+            int firstReviveControllerIndex = -1;
             for (int i = 0; i != controllers.Length; i++)
             {
                 if (controllers[i].reviveTimePoints.Length > 0)
                 {
-                    revivePointMaximumControllerIndex = i;
+                    firstReviveControllerIndex = i;
                     break;
                 }
             }
-            if (revivePointMaximumControllerIndex != -1)
+            if (firstReviveControllerIndex != -1)
             {
-                if (clipTimeCount >= controllers[revivePointMaximumControllerIndex].reviveTimePoints[0])
+                if (clipTimeCount >= controllers[firstReviveControllerIndex].reviveTimePoints[0])
                 {
                     return true;
                 }
@@ -534,8 +534,8 @@ public class StageManager : MonoBehaviour
     {
         get
         {
-            float i = clipTimeCount / clipLengh;
-            return i > 1 ? 1 : i;
+            float progress = clipTimeCount / clipLengh;
+            return progress > 1 ? 1 : progress;
         }
     }
 
