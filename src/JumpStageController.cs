@@ -214,18 +214,18 @@ public class JumpStageController : StageController
 
 
              var normal = hit2D[0].normal;
-			float dot = Vector2.Angle(normal, gravityDir);
-            var g = hit2D[0].transform.gameObject.layer;
+			float angle = Vector2.Angle(normal, gravityDir);
+            var hitLayer = hit2D[0].transform.gameObject.layer;
             // Only a hit whose normal is almost opposite to gravity counts as landing. Death-layer
             // hits and side hits go to the else branch and end the stage.
-            if (dot > 170 && g != deathLayer)
+            if (angle > 170 && hitLayer != deathLayer)
             {
 
 
 			
 				if (!isGround)
                 {
-                    finalHitLayer = g;
+                    finalHitLayer = hitLayer;
                 Bounds bounds = finalHitTagret.bounds;
                 float xPoint = (bounds.center.x + bounds.size.x * 0.5f * - gravityDir.x) + size.x * 0.5f * -gravityDir.x;
                 // Arc y at the platform's outer edge; landing happens only once the next step
@@ -255,12 +255,12 @@ public class JumpStageController : StageController
                  {
                     Vector2 boxSize = size;
                     boxSize.x *= 0.9f;
-                    Vector2 d = new Vector2(0, 1);
-                    distance =  d * deltaTime * moveSpeed;
+                    Vector2 runDirection = new Vector2(0, 1);
+                    distance =  runDirection * deltaTime * moveSpeed;
                     nextPosition = position + distance;
 
 
-                   int count = Physics2D.BoxCastNonAlloc(position-gravityDir*size.x*0.05f, boxSize, 0, d, hit2D, moveSpeed*deltaTime, raycastLayerMask);
+                   int count = Physics2D.BoxCastNonAlloc(position-gravityDir*size.x*0.05f, boxSize, 0, runDirection, hit2D, moveSpeed*deltaTime, raycastLayerMask);
                     if (count != 0)
                     {
                         nextPosition = hit2D[0].centroid+ gravityDir * size.x * 0.05f;
@@ -486,8 +486,8 @@ public class JumpStageController : StageController
 				{
 					// Time left until touching ground: the descent past the apex plus the
 					// remaining half jump, minus the time already spent since the jump point.
-					float downX = GetParabolaX(jumpPoint.x - ground) / moveSpeed + GetHalfJumpTime() - (position.y - jumpPoint.y) / moveSpeed;
-					if (downX + startTime < inputTime[start])
+					float timeToGround = GetParabolaX(jumpPoint.x - ground) / moveSpeed + GetHalfJumpTime() - (position.y - jumpPoint.y) / moveSpeed;
+					if (timeToGround + startTime < inputTime[start])
 					{
                         position.y += ((inputTime[start] - startTime) ) * moveSpeed;
                         position.x = ground + 0.16f * -gravityDir.x;
@@ -516,10 +516,10 @@ public class JumpStageController : StageController
 			{
 				if (isGround == false)
 				{
-					float downX = GetParabolaX(jumpPoint.x - ground) / moveSpeed + GetHalfJumpTime() - (position.y - jumpPoint.y) / moveSpeed;
+					float timeToGround = GetParabolaX(jumpPoint.x - ground) / moveSpeed + GetHalfJumpTime() - (position.y - jumpPoint.y) / moveSpeed;
 
 
-					if (downX + startTime < endtime)
+					if (timeToGround + startTime < endtime)
 					{
 						position.y += ((endtime - startTime) ) * moveSpeed;
 						position.x = ground + 0.16f * -gravityDir.x;
