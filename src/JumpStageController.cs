@@ -133,8 +133,7 @@ public class JumpStageController : StageController
             // The apex sits jumpHeight past jumpPoint.y, so the arc is evaluated relative to that
             // point.
             nextPosition.x = jumpPoint.x + GetParabolaY(nextPosition.y - jumpPoint.y - jumpHeight) * -gravityDir.x;
-            float mFrame = turnSpeed * deltaTime;
-            nowAngle.z -= mFrame;
+            nowAngle.z -= turnSpeed * deltaTime;
             // Rotation goes down to targetAngle, which drops 180 degrees per jump, and stops
             // there.
             if (nowAngle.z < targetAngle)
