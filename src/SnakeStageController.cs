@@ -113,17 +113,17 @@ public class SnakeStageController : StageController
 
     public void MoveUP(float deltaTime)
     {
-        float d = moveSpeed * deltaTime;
-        position += (Vector2.up * d);
+        float step = moveSpeed * deltaTime;
+        position += (Vector2.up * step);
     }
 
     //判断前方是否碰撞
     public bool Move(float deltaTime)
     {
-        float d = moveSpeed * deltaTime;
-        Vector2 target = position + moveDir * d;
+        float step = moveSpeed * deltaTime;
+        Vector2 target = position + moveDir * step;
 
-        var raycastResult = Physics2D.RaycastNonAlloc(position, moveDir, hit2D, d, raycastLayerMask);
+        var raycastResult = Physics2D.RaycastNonAlloc(position, moveDir, hit2D, step, raycastLayerMask);
         if (raycastResult != 0) //有碰撞器
         {
             // A transition trigger snaps the model to the hit point and starts the stage
@@ -162,9 +162,9 @@ public class SnakeStageController : StageController
     //摄像机移动
     public override void UpdateCamera()
     {
-        Vector3 t = transform.position;
-        t += cameraOffset;
-        camTransf.position = t;
+        Vector3 cameraPosition = transform.position;
+        cameraPosition += cameraOffset;
+        camTransf.position = cameraPosition;
     }
 
     public override void OnActive(float clipTimeCount)
@@ -216,41 +216,41 @@ public class SnakeStageController : StageController
                     transition = true;
                 }
                 pathPoint.flag = true;
-                // r is the hit distance as a fraction of the point's radius: below 0.1 is PERFECT,
+                // hitRatio is the hit distance as a fraction of the point's radius: below 0.1 is PERFECT,
                 // below 0.2 GREAT, and 0.3 or more breaks the combo.
-                float r = Mathf.Sqrt(squaredDistance) / pathPoint.r;
-                int result = 0;
+                float hitRatio = Mathf.Sqrt(squaredDistance) / pathPoint.r;
+                int score = 0;
                 ScoreHintType type = ScoreHintType.NORMAL;
-                if (r < 0.1f)
+                if (hitRatio < 0.1f)
                 {
                     Facade.Instance.UpdateStageCombo(stageManager.combo + 1);
                     // Combo bonus is capped at 20, e.g. combo 5 gives 10 + 4*2 = 18 and combo 30
                     // gives 10 + 19*2 = 48.
-                    result = 10 + ((stageManager.combo > 20 ? 20 : stageManager.combo) - 1) * 2;
+                    score = 10 + ((stageManager.combo > 20 ? 20 : stageManager.combo) - 1) * 2;
                     Facade.Instance.ShowSnakeTouchAnim(position);
                     type = ScoreHintType.PERFECT;
                 }
-                else if (r < 0.2f)
+                else if (hitRatio < 0.2f)
                 {
                     Facade.Instance.UpdateStageCombo(stageManager.combo + 1);
-                    result = 8 + ((stageManager.combo > 20 ? 20 : stageManager.combo) - 1) * 2;
+                    score = 8 + ((stageManager.combo > 20 ? 20 : stageManager.combo) - 1) * 2;
                     Facade.Instance.ShowSnakeTouchAnim(position);
                     type = ScoreHintType.GREAT;
                 }
-                else if (r < 0.3f)
+                else if (hitRatio < 0.3f)
                 {
-                    result = 6;
+                    score = 6;
                     type = ScoreHintType.NOT_BAD;
                     Facade.Instance.UpdateStageCombo(0); 
                 }
-                else if (r < 0.4f)
+                else if (hitRatio < 0.4f)
                 {
-                    result = 4;
+                    score = 4;
                     Facade.Instance.UpdateStageCombo(0); 
                 }
                 else
                 {
-                    result = 2; 
+                    score = 2; 
                     Facade.Instance.UpdateStageCombo(0); 
                 }
 
@@ -260,7 +260,7 @@ public class SnakeStageController : StageController
                 }
                 // The score hint is drawn one unit ahead of the point, tilted 10 degrees toward
                 // the side the runner is heading.
-                ScoreUp(result, pathPoint.position+ moveDir,Quaternion.Euler(0,0,10*(moveDir.x>0?1:-1)),type);
+                ScoreUp(score, pathPoint.position+ moveDir,Quaternion.Euler(0,0,10*(moveDir.x>0?1:-1)),type);
                 return;
             }
         }
@@ -292,8 +292,8 @@ public class SnakeStageController : StageController
             // then move the rest of the frame.
             if (inputIndex < inputTimePoints.Length && clipTime > inputTimePoints[inputIndex])
             {
-                float temp = deltaTime - clipTime + inputTimePoints[inputIndex];
-                bool result = UpdateStage(temp);
+                float timeToInput = deltaTime - clipTime + inputTimePoints[inputIndex];
+                bool result = UpdateStage(timeToInput);
 
                 // If the runner collides before the scheduled tap, the frame ends without tapping.
                 if(result)
@@ -303,10 +303,10 @@ public class SnakeStageController : StageController
 
                 HandleInput();
                 inputIndex++;
-                return UpdateStage(deltaTime - temp);
+                return UpdateStage(deltaTime - timeToInput);
             }
         }
-        var ret = UpdateStage(deltaTime);
+        var collided = UpdateStage(deltaTime);
 
         if (finalController)
         {
@@ -318,14 +318,14 @@ public class SnakeStageController : StageController
             }
         }
                 
-        return ret;        
+        return collided;        
     }
 
     public bool UpdateStage(float deltaTime)
     {
-        bool ret = Move(deltaTime);
+        bool collided = Move(deltaTime);
         UpdateCamera();
-        return ret;
+        return collided;
     }
 
     public override void OnStageFinish()
