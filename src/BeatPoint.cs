@@ -90,8 +90,7 @@ public class BeatPoint : MonoBehaviour, IBeatPointFinder  {
     {
         // The marker counts as missed once y passes its top edge (centre plus half height) while
         // it is still unfinished.
-        bool isMiss = (y > (transform.position.y + m_ly * .5f)) && (!finish);
-        return isMiss;
+        return (y > (transform.position.y + m_ly * .5f)) && (!finish);
     }
 
     public BeatPoint[] FindBeatPoints()
