@@ -110,29 +110,29 @@ public class BeatPoint : MonoBehaviour, IBeatPointFinder  {
         float minY = transform.position.y - m_ly * .5f;
         // This is the hit position along the marker, from 0 at the bottom edge to 1 at the top.
         // Example: height 2, bottom at 10 and a hit at 11 give 0.5, which is PERFECT.
-        float l = (y - minY) / m_ly;
+        float hitFraction = (y - minY) / m_ly;
         int score = 0;
         ScoreHintType shType = ScoreHintType.NORMAL;
         // The bands are symmetric around the centre. 0.4–0.6 scores 10, and each further 0.1 band
         // scores 2 less, down to 2 below 0.1 or above 0.9. Only PERFECT extends the combo; every
         // other band resets it.
-        if (l >= 0.4f && l <= 0.6f )
+        if (hitFraction >= 0.4f && hitFraction <= 0.6f )
         {
             score = 10;
             shType = ScoreHintType.PERFECT;
             Facade.Instance.UpdateStageCombo(blsc.stageManager.combo + 1);
-        }else if (l > 0.6f && l <= 0.7f || l < 0.4f && l >= 0.3f )
+        }else if (hitFraction > 0.6f && hitFraction <= 0.7f || hitFraction < 0.4f && hitFraction >= 0.3f )
         {
             score = 8;
             shType = ScoreHintType.NOT_BAD;
             Facade.Instance.UpdateStageCombo(0);
         }
-        else if (l > 0.7f && l <= 0.8f || l < 0.3f && l >= 0.2f )
+        else if (hitFraction > 0.7f && hitFraction <= 0.8f || hitFraction < 0.3f && hitFraction >= 0.2f )
         {
             score = 6;
             Facade.Instance.UpdateStageCombo( 0);
         }
-        else if (l > 0.8f && l <= 0.9f || l < 0.2f && l >= 0.1f)
+        else if (hitFraction > 0.8f && hitFraction <= 0.9f || hitFraction < 0.2f && hitFraction >= 0.1f)
         {
             score = 4;
             Facade.Instance.UpdateStageCombo(0);
