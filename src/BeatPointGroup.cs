@@ -17,9 +17,9 @@ public class BeatPointGroup : MonoBehaviour,IBeatPointFinder {
 	void OnEnable()
 	{
         //根据孩子数量自生成 数量
-        int cc = transform.childCount;
+        int childCount = transform.childCount;
         points.Clear();
-        for(int i= 0;i!=cc;++i)
+        for(int i= 0;i!=childCount;++i)
         {
             BeatPoint bp = transform.GetChild(i).GetComponent<BeatPoint>();
             if(bp!=null)
@@ -59,25 +59,25 @@ public class BeatPointGroup : MonoBehaviour,IBeatPointFinder {
     public void ReLayout(float h)
     {
         //根据孩子数量自生成 数量
-        int cc = transform.childCount;
+        int childCount = transform.childCount;
         points.Clear();
-        // With two children, tmplh is the span from bp0's bottom to bp1's top. Each point gets
+        // With two children, span is the distance from bp0's bottom to bp1's top. Each point gets
         // half of it and moves inward by a quarter span, so the pair fills the same span.
-        if(cc == 2)
+        if(childCount == 2)
         {
             BeatPoint bp0 = transform.GetChild(0).GetComponent<BeatPoint>();
             BeatPoint bp1 = transform.GetChild(1).GetComponent<BeatPoint>();
-            float tmplh = (bp1.transform.position.y + bp1.GetComponent<EdgeCollider2D>().points[0].y) - (bp0.transform.position.y - bp0.GetComponent<EdgeCollider2D>().points[0].y);
+            float span = (bp1.transform.position.y + bp1.GetComponent<EdgeCollider2D>().points[0].y) - (bp0.transform.position.y - bp0.GetComponent<EdgeCollider2D>().points[0].y);
 
             // The outer sprite is 0.171875 taller than the inner line, the same margin used in the
             // stacked layout below.
-            bp0.GetComponent<SpriteRenderer>().size = new Vector2(0.375f, tmplh/2 + 0.171875f);
-            bp0.transform.GetChild(0).GetComponentInChildren<SpriteRenderer>().size = new Vector2(0.203125f, tmplh / 2);
-            bp0.transform.position = new Vector3(bp0.transform.position.x, bp0.transform.position.y - bp0.GetComponent<EdgeCollider2D>().points[0].y + tmplh / 4);
+            bp0.GetComponent<SpriteRenderer>().size = new Vector2(0.375f, span/2 + 0.171875f);
+            bp0.transform.GetChild(0).GetComponentInChildren<SpriteRenderer>().size = new Vector2(0.203125f, span / 2);
+            bp0.transform.position = new Vector3(bp0.transform.position.x, bp0.transform.position.y - bp0.GetComponent<EdgeCollider2D>().points[0].y + span / 4);
 
-            bp1.GetComponent<SpriteRenderer>().size = new Vector2(0.375f, tmplh / 2 + 0.171875f);
-            bp1.transform.GetChild(0).GetComponentInChildren<SpriteRenderer>().size = new Vector2(0.203125f, tmplh / 2);
-            bp1.transform.position = new Vector3(bp1.transform.position.x, bp1.transform.position.y + bp1.GetComponent<EdgeCollider2D>().points[0].y - tmplh / 4);
+            bp1.GetComponent<SpriteRenderer>().size = new Vector2(0.375f, span / 2 + 0.171875f);
+            bp1.transform.GetChild(0).GetComponentInChildren<SpriteRenderer>().size = new Vector2(0.203125f, span / 2);
+            bp1.transform.position = new Vector3(bp1.transform.position.x, bp1.transform.position.y + bp1.GetComponent<EdgeCollider2D>().points[0].y - span / 4);
             // Colliders are resynced after resizing because SyncCollider reads the new inner
             // sprite height.
             bp1.SyncCollider();
@@ -91,7 +91,7 @@ public class BeatPointGroup : MonoBehaviour,IBeatPointFinder {
         }
         else
         {
-            for(int i= 0;i!=cc;++i)
+            for(int i= 0;i!=childCount;++i)
             {
                 BeatPoint bp = transform.GetChild(i).GetComponent<BeatPoint>();
                 if(bp!= null)
@@ -143,9 +143,9 @@ public class BeatPointGroup : MonoBehaviour,IBeatPointFinder {
     /// </summary>
     public BeatPoint[] FindBeatPoints()
     {
-        int cc = transform.childCount;
+        int childCount = transform.childCount;
         points.Clear();
-        for (int i = 0; i != cc; ++i)
+        for (int i = 0; i != childCount; ++i)
         {
             BeatPoint bp = transform.GetChild(i).GetComponent<BeatPoint>();
             if (bp != null)
@@ -154,11 +154,11 @@ public class BeatPointGroup : MonoBehaviour,IBeatPointFinder {
             }
         }
         pointCount = points.Count;
-        BeatPoint[] arr = new BeatPoint[pointCount];
+        BeatPoint[] beatPoints = new BeatPoint[pointCount];
         for (int i = 0; i != pointCount; ++i)
         {
-            arr[i] = points[i];
+            beatPoints[i] = points[i];
         }
-        return arr;
+        return beatPoints;
     }
 }
