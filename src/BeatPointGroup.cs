@@ -126,8 +126,7 @@ public class BeatPointGroup : MonoBehaviour,IBeatPointFinder {
         {
             blsc.beatPointIndex = blsc.beatPointList.IndexOf(points[finalPointID]) + 1;
             // The group bonus is 2 per point, so a group of three scores 6.
-            int per2Score = finishCount * 2;
-            blsc.ScoreUp(per2Score, new Vector3(points[groupID].transform.position.x, points[groupID].transform.position.y, 0f), Quaternion.identity, ScoreHintType.NORMAL);
+            blsc.ScoreUp(finishCount * 2, new Vector3(points[groupID].transform.position.x, points[groupID].transform.position.y, 0f), Quaternion.identity, ScoreHintType.NORMAL);
             return true;
         }
         return false;
