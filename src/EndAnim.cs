@@ -124,12 +124,12 @@ public class EndAnim : MonoBehaviour
         timeCount += dt;
 
         //放大
-        float f = quanScaleCurve.Evaluate(timeCount - startPlayTurnCenter);
-        center.localScale = new Vector3(f, f, 1);
+        float scale = quanScaleCurve.Evaluate(timeCount - startPlayTurnCenter);
+        center.localScale = new Vector3(scale, scale, 1);
 
         //浅
-        float f2 = alphCurve.Evaluate(timeCount - startPlayTurnCenter);
-        quanSR.color = new Color(1, 1, 1, f2);
+        float alpha = alphCurve.Evaluate(timeCount - startPlayTurnCenter);
+        quanSR.color = new Color(1, 1, 1, alpha);
 
         if (!waitPsStop)
         {
@@ -140,9 +140,9 @@ public class EndAnim : MonoBehaviour
             // Stops steering the spin just before endTime so it settles on the final curve value.
             if (endTime - timeCount > 0.1f)
             {
-                float i = centerTurnCurve.Evaluate(timeCount - startPlayTurnCenter);
+                float angle = centerTurnCurve.Evaluate(timeCount - startPlayTurnCenter);
 
-                center.rotation = Quaternion.Euler(0, 0, i);
+                center.rotation = Quaternion.Euler(0, 0, angle);
             }
 
             if (!playCenterShowAnim && timeCount > startPlayCenter)
@@ -158,23 +158,23 @@ public class EndAnim : MonoBehaviour
             {
                 if (t.finish == 0)
                 {
-                    var f3 = t.transf.localPosition;
-                    f3.y += dt * t.playerMoveSpeed;
+                    var targetPos = t.transf.localPosition;
+                    targetPos.y += dt * t.playerMoveSpeed;
                     // Targets start below zero and move up; reaching 0 snaps them to the centre
                     // and hides them.
-                    if (f3.y >= 0)
+                    if (targetPos.y >= 0)
                     {
                         t.finish = 1;
-                        f3 = Vector3.zero;
+                        targetPos = Vector3.zero;
                         t.transf.gameObject.SetActive(false);
                     }
-                    else if (f3.y > turnY)
+                    else if (targetPos.y > turnY)
                     {
                         if (t.timeCount4Turn < 0) //初始化倒数
                         {
                             // Starts the turn timer with the overshoot past turnY, in seconds.
                             // Example: turnY -2, y -1.9, speed 1 give 0.1.
-                            t.timeCount4Turn = (f3.y - turnY) / t.playerMoveSpeed;
+                            t.timeCount4Turn = (targetPos.y - turnY) / t.playerMoveSpeed;
                             // Zeroing dt stops the following targets this frame from moving, since
                             // dt is shared.
                             dt = 0;
@@ -184,11 +184,11 @@ public class EndAnim : MonoBehaviour
                             t.timeCount4Turn += dt;
                             //倒计时比例
                             float rate = t.timeCount4Turn / (-turnY / t.playerMoveSpeed);
-                            f3.x = Mathf.Lerp(t.startPos.x, 0, turnCurve.Evaluate(rate));//曲线
+                            targetPos.x = Mathf.Lerp(t.startPos.x, 0, turnCurve.Evaluate(rate));//曲线
                         }
                     }
 
-                    t.transf.localPosition = f3;
+                    t.transf.localPosition = targetPos;
 
                     finish *= t.finish;
                 }
@@ -198,10 +198,10 @@ public class EndAnim : MonoBehaviour
             {
                 foreach (var p in psList)
                 {
-                    var m = p.main;
+                    var mainModule = p.main;
                     // Particles play at 0.3 speed, and the scene waits until every one has
                     // stopped.
-                    m.simulationSpeed = 0.3f;
+                    mainModule.simulationSpeed = 0.3f;
                     p.Play();
                 }
                 body.SetActive(false);
