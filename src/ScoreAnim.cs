@@ -12,8 +12,8 @@ public class ScoreAnim : MonoBehaviour
     public void Play()
     {
         timeCount = 0;
-        float s = scaleCurve.Evaluate(0);
-        transform.localScale = new Vector3(s, s, s);
+        float scale = scaleCurve.Evaluate(0);
+        transform.localScale = new Vector3(scale, scale, scale);
         play = true;
     }
 
@@ -25,16 +25,16 @@ public class ScoreAnim : MonoBehaviour
         if (play)
         {
             timeCount += Time.deltaTime;
-            float s = 1f;
+            float scale = 1f;
             if (timeCount > time)
             {
                 play = false;
             }
             else
             {
-                s = scaleCurve.Evaluate(timeCount / time);
+                scale = scaleCurve.Evaluate(timeCount / time);
             }
-            transform.localScale = new Vector3(s, s, s);
+            transform.localScale = new Vector3(scale, scale, scale);
         }
     }
 }
