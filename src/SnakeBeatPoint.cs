@@ -23,9 +23,9 @@ public class SnakeBeatPoint : MonoBehaviour {
 
     private void OnDrawGizmos()
     {
-        var c = Color.green;
-        c.a = 0.3f;
-        Gizmos.color = c;
+        var gizmoColor = Color.green;
+        gizmoColor.a = 0.3f;
+        Gizmos.color = gizmoColor;
         Gizmos.DrawSphere(transform.position,r);
     }
 
