@@ -26,8 +26,7 @@ public class StageTransitionAnim : MonoBehaviour
         {
             timeCount = time * (1 / 2f);
         }
-        float v = timeCount / time;
-        if (v < 1)
+        if (timeCount / time < 1)
         {
             color.a = a.Evaluate(timeCount / time);
         }
