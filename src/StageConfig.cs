@@ -17,42 +17,42 @@ public class StageConfig
         TextAsset ts = Facade.Instance.ResourcesLoad<TextAsset>("StageConfig");
         UnityEngine.Debug.Log(ts.text);
         // Trailing line breaks are dropped so that no empty last row reaches int.Parse.
-        string[] splitstr = ts.text.TrimEnd('\r', '\n').Split('\n');
-        for (int i = 0; i < splitstr.Length - 2; i++)
+        string[] lines = ts.text.TrimEnd('\r', '\n').Split('\n');
+        for (int i = 0; i < lines.Length - 2; i++)
         {
             // Splitting on '\r' too strips Windows line endings; columns are id, SN, name, author,
             // diamonds, unlock type, crowns, price, color, listen start, listen end, lv, clip.
-            string[] strs = splitstr[i + 2].Split('\t', '\r');
+            string[] columns = lines[i + 2].Split('\t', '\r');
             Stage stage = new Stage();
-            stage.id = int.Parse(strs[0]);
+            stage.id = int.Parse(columns[0]);
             //sn序列号
-            if (strs[1] == "-1")
+            if (columns[1] == "-1")
             {
                 stage.Serialnumber = string.Empty;
-                stage.StartListenTime = float.Parse(strs[9]);
-                stage.EndListenTime = float.Parse(strs[10]);
+                stage.StartListenTime = float.Parse(columns[9]);
+                stage.EndListenTime = float.Parse(columns[10]);
             }
             else
             {
-                stage.Serialnumber = strs[1];
+                stage.Serialnumber = columns[1];
             }
 
             //关卡名字
-            stage.stageName = strs[2];
+            stage.stageName = columns[2];
             //关卡还有一些音乐属性
-            stage.author = strs[3];
+            stage.author = columns[3];
 
-            stage.diamondMaxNum = int.Parse(strs[4]);
+            stage.diamondMaxNum = int.Parse(columns[4]);
 
-            switch (strs[5])
+            switch (columns[5])
             {
                 case "0":
                     stage.unlockType = Stage.UnlockType.Crown;
-                    stage.unlockCrownNum = int.Parse(strs[6]);
+                    stage.unlockCrownNum = int.Parse(columns[6]);
                     break;
                 case "1":
                     stage.unlockType = Stage.UnlockType.Buy;
-                    stage.unlockDiamondNum = int.Parse(strs[7]);
+                    stage.unlockDiamondNum = int.Parse(columns[7]);
                     break;
                 case "2":
                     stage.unlockType = Stage.UnlockType.Free;
@@ -61,10 +61,10 @@ public class StageConfig
                 default:
                     break;
             }
-            stage.StartColor = int.Parse(strs[8]);
+            stage.StartColor = int.Parse(columns[8]);
             stage.stageimage = Facade.Instance.GetSprite("spr_Stage_" + stage.id);
-            stage.lv = int.Parse(strs[11]);
-            stage.clipName = strs[12];
+            stage.lv = int.Parse(columns[11]);
+            stage.clipName = columns[12];
             stageList.Add(stage);
 
             // Duplicate ids throw here, after the stage has already been added to stageList.
