@@ -49,9 +49,7 @@ public class LocalizationText : LocalizationComponent
         myFont.RequestCharactersInTexture(message, tex.fontSize, tex.fontStyle);
         CharacterInfo characterInfo = new CharacterInfo();
 
-        char[] arr = message.ToCharArray();
-
-        foreach (char c in arr)
+        foreach (char c in message.ToCharArray())
         {
             myFont.GetCharacterInfo(c, out characterInfo, tex.fontSize);
             totalLength += characterInfo.advance;
