@@ -92,12 +92,12 @@ public class AnimElementPanel : MonoBehaviour {
 
 
     /// <summary>
-    /// Same as GetFlyDiamondNode, but diamondCount here is the revive count and ReviveUP is called.
+    /// Same as GetFlyDiamondNode for revives: ReviveUP is called.
     /// </summary>
-    public ActionQueue.Node GetFlyReviveNode(Vector3 targetPos, Vector3 startPos, int diamondCount, Transform targetTransf)
+    public ActionQueue.Node GetFlyReviveNode(Vector3 targetPos, Vector3 startPos, int reviveCount, Transform targetTransf)
     {
-        int remainder = diamondCount % 4;
-        int[] rewardCountArray = new int[4] { diamondCount / 4, diamondCount / 4, diamondCount / 4, diamondCount / 4 + remainder };
+        int remainder = reviveCount % 4;
+        int[] rewardCountArray = new int[4] { reviveCount / 4, reviveCount / 4, reviveCount / 4, reviveCount / 4 + remainder };
 
         var retNode = new ActionQueue.Node();
 
@@ -136,12 +136,12 @@ public class AnimElementPanel : MonoBehaviour {
     }
 
     /// <summary>
-    /// Same as GetFlyDiamondNode, but diamondCount here is the energy count and EnergyUP is called.
+    /// Same as GetFlyDiamondNode for energy: EnergyUP is called.
     /// </summary>
-    public ActionQueue.Node GetFlyEnergyNode(Vector3 targetPos, Vector3 startPos, int diamondCount, Transform targetTransf)
+    public ActionQueue.Node GetFlyEnergyNode(Vector3 targetPos, Vector3 startPos, int energyCount, Transform targetTransf)
     {
-        int remainder = diamondCount % 4;
-        int[] rewardCountArray = new int[4] { diamondCount / 4, diamondCount / 4, diamondCount / 4, diamondCount / 4 + remainder };
+        int remainder = energyCount % 4;
+        int[] rewardCountArray = new int[4] { energyCount / 4, energyCount / 4, energyCount / 4, energyCount / 4 + remainder };
 
         var retNode = new ActionQueue.Node();
 
