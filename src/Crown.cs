@@ -37,10 +37,10 @@ public class Crown : MonoBehaviour
         sqrR = r * r;
     }
 
-    public void Change(bool b)
+    public void Change(bool eatable)
     {
-        canEat = b;
-        sr.sprite = b ? defaultSpr : disableSpr;
+        canEat = eatable;
+        sr.sprite = eatable ? defaultSpr : disableSpr;
     }
 
     private void Update()

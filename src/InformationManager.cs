@@ -62,7 +62,7 @@ public class InformationManager : MonoBehaviour
 		Application.OpenURL("https://storage.example/privacy.html");
 	}
 
-	private void ChanggeLanguages(bool arg0)
+	private void ChanggeLanguages(bool isOn)
 	{
 		SystemLanguage language = SimpleLocalization.Instance.Language;
 		for (int i = 0; i < toggles.Count; i++)

@@ -25,10 +25,10 @@ public class SoundEffcts : MonoBehaviour {
         Facade.Instance.PlaySound(AudioClip);
     }
 
-    public void PlaySound(bool arg0)
+    public void PlaySound(bool isOn)
     {
         // Only the switch to on plays, so unchecking a toggle makes no sound.
-        if (arg0)
+        if (isOn)
         {
             Facade.Instance.PlaySound(AudioClip);
         }
